@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with an empty Start.
+/// </summary>
+public class DeleteScene : MonoBehaviour {
+
+	void Start () {
+	
+	}
+}
