@@ -34,6 +34,12 @@ public class Manager : MonoBehaviour
 
     public static PanoramaItemModel _currentPanorama { get; set; }
 
+    // The app's start: the scene root carries this component.
+    void Start()
+    {
+        ViewManager.ShowView(ViewName.LoginView);
+    }
+
     static Texture2D _DefaultImage = null;
     public static Texture2D DefaultImage
     {

@@ -1,0 +1,35 @@
+/// <summary>
+/// The app's views; each name is also the name of its prefab under Resources/View/16-9/ and View/4-3/.
+/// </summary>
+public enum ViewName
+{
+    None,
+    LoginView,
+    HomeView,
+    ChildMenuView,
+    CompanyProfileView,
+    CertificateView,
+    ProjectCasesView,
+    QualificationsView,
+    DealerView,
+    VideoView,
+    ContactUsView,
+    ProductContainerView,
+    ProductDetails,
+    FullScreenBigImageView,
+    PictureZoomView,
+    BigImageView,
+    SceneView,
+    SceneHotSpotView,
+    PaveView,
+    ShareView,
+    VRView,
+    FullShotView,
+    FullShotListView,
+    CustomerView,
+    AddGuestView,
+    GuestView,
+    MoreView,
+    AboutView,
+    CalculatorView,
+}
