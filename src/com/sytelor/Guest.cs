@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace com.sytelor
 {
@@ -25,6 +27,24 @@ namespace com.sytelor
         public int sex;
         public long add_time;
         public TryoutItemModel tryoutItem;
+
+        public bool IsMale()
+        {
+            return sex == 1;
+        }
+
+        /// <summary>
+        /// The local date the customer was added, as yyyy-MM-dd.
+        /// </summary>
+        public string GetCreationTime()
+        {
+            return DateTimeOffset.FromUnixTimeSeconds(add_time).LocalDateTime.ToString("yyyy-MM-dd");
+        }
+
+        public void CallPhone()
+        {
+            Application.OpenURL("tel:" + guest_mobile);
+        }
     }
 
     /// <summary>
@@ -34,6 +54,11 @@ namespace com.sytelor
     {
         public string tryout_name;
         public int status;
+
+        public bool IsEnabled()
+        {
+            return status == 1;
+        }
     }
 
     public class GuestAddResponseModel : ResponseModel
