@@ -124,13 +124,11 @@ public class CustomerTests : AppTest
         Assert.Equal(-110, first.transform.localPosition.y, 1);
         Assert.Equal(1, first._index);
 
-        // The fade that opened the view leaves it; the one the close button plays (in the prefab) closes it.
-        TweenAlpha fade = Field<TweenAlpha>(add, "_backgroundAlpha");
-        fade.Play(true);
+        // The fade that opened the view leaves it; the one the close button plays closes it.
+        Field<TweenAlpha>(add, "_backgroundAlpha").Play(true);
         Engine.Run(1.1f);
         Assert.True(Exists(ViewName.AddGuestView));
         Click(add, "_close");
-        fade.Play(false);
         Engine.Run(1.1f);
         Assert.False(Exists(ViewName.AddGuestView));
     }

@@ -24,5 +24,9 @@ public static partial class Prefabs
             GameObject label = add.transform.Find(field).gameObject;
             label.AddComponent<UIInput>().label = label.GetComponent<UILabel>();
         }
+        // The close button fades the form out; the fade's end closes the view.
+        UIPlayTween close = add.transform.Find("_close").gameObject.AddComponent<UIPlayTween>();
+        close.tweenTarget = add.transform.Find("_backgroundAlpha").gameObject;
+        close.forward = false;
     }
 }

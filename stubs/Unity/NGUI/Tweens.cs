@@ -86,3 +86,17 @@ public class TweenAlpha : UITweener
 		}
 	}
 }
+
+/// <summary>
+/// Plays the tween on its target when its object is clicked, as set up in a prefab.
+/// </summary>
+public class UIPlayTween : MonoBehaviour
+{
+	public GameObject tweenTarget;
+	public bool forward = true;
+
+	void OnClick()
+	{
+		tweenTarget.GetComponent<UITweener>().Play(forward);
+	}
+}
