@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace com.sytelor
 {
@@ -11,6 +13,27 @@ namespace com.sytelor
         public string image;
         public string logo;
         public string qrcode;
+
+        public void GetImage(Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(image, cb);
+        }
+
+        /// <summary>
+        /// Null when there is none.
+        /// </summary>
+        public void GetLogo(Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(logo, cb);
+        }
+
+        /// <summary>
+        /// Null when there is none.
+        /// </summary>
+        public void GetQRCode(Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(qrcode, cb);
+        }
     }
 
     public class CompanyResourceCategoryResponseModel : ResponseModel
@@ -51,6 +74,24 @@ namespace com.sytelor
         public string thumbnail;
         public string image;
         public string video;
+
+        public void GetThumbnail(Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(thumbnail, cb);
+        }
+
+        public void GetImage(Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(image, cb);
+        }
+
+        /// <summary>
+        /// Plays the video full screen.
+        /// </summary>
+        public void PlayVideo()
+        {
+            Handheld.PlayFullScreenMovie(video);
+        }
     }
 
     public class CompanyAgencyResponseModel : ResponseModel
