@@ -14,10 +14,11 @@ public class PictureInfo : MonoBehaviour
     [SerializeField] private float _itemHeight = 256f;
 
     private int _index;
+    private bool _loading;                              // bound again, its data not yet arrived
 
     /// <summary>
-    /// The marked tile and the data index it showed when marked; items are recycled, so the mark
-    /// follows the index to whichever tile of the same list shows it.
+    /// The marked tile and its data index (-1 while that is loading); items are recycled, so the
+    /// mark follows the index to whichever tile of the same list shows it.
     /// </summary>
     private static PictureInfo _marked;
     private static int _markedIndex = -1;
@@ -34,6 +35,7 @@ public class PictureInfo : MonoBehaviour
 
     public void LoadDefaultImage()
     {
+        _loading = true;
         _SetTexture(Manager.DefaultImage);
     }
 
@@ -44,6 +46,12 @@ public class PictureInfo : MonoBehaviour
     {
         _Name.text = name;
         _index = index;
+        _loading = false;
+        // A tile marked while loading takes the mark to the index it gets.
+        if (_marked == this && _markedIndex < 0)
+        {
+            _markedIndex = index;
+        }
         RollEffct();
         if (image != null)
         {
@@ -61,7 +69,7 @@ public class PictureInfo : MonoBehaviour
             _marked._Border.color = Color.clear;
         }
         _marked = this;
-        _markedIndex = _index;
+        _markedIndex = _loading ? -1 : _index;
         _Border.color = Manager.SelectColor;
     }
 
@@ -70,7 +78,7 @@ public class PictureInfo : MonoBehaviour
     /// </summary>
     public void RollEffct()
     {
-        bool marked = _marked != null && _marked.transform.parent == transform.parent && _markedIndex == _index;
+        bool marked = !_loading && _marked != null && _marked.transform.parent == transform.parent && _markedIndex == _index;
         _Border.color = marked ? (Color)Manager.SelectColor : Color.clear;
         if (marked)
         {

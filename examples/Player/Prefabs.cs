@@ -14,6 +14,7 @@ public static partial class Prefabs
         Engine.RegisterResource("View/4-3/UI Root", root);
         RegisterPopups();
         RegisterStartViews();
+        RegisterCompany();
     }
 
     /// <summary>

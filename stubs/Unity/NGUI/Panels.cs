@@ -1,4 +1,4 @@
-// Stand-in for NGUI's panels and layout: UIPanel, UIScrollView, UIScrollBar, UIGrid, UITable, SpringPanel, SpringPosition.
+// Stand-in for NGUI's panels and layout: UIPanel, UIScrollView, UIDragScrollView, UIScrollBar, UIGrid, UITable, SpringPanel, SpringPosition.
 using UnityEngine;
 
 public class UIPanel : MonoBehaviour
@@ -96,6 +96,16 @@ public class UIScrollView : MonoBehaviour
 			}
 		}
 		p.clipOffset = offset;
+	}
+}
+
+public class UIDragScrollView : MonoBehaviour
+{
+	public UIScrollView scrollView;
+
+	void OnDrag(Vector2 delta)
+	{
+		scrollView.Drag();
 	}
 }
 
