@@ -14,6 +14,7 @@ public static partial class Prefabs
         Engine.RegisterResource("View/4-3/UI Root", root);
         RegisterPopups();
         RegisterStartViews();
+        RegisterCatalogue();
     }
 
     /// <summary>
@@ -66,6 +67,5 @@ public static partial class Prefabs
 
         View(ViewName.AboutView, typeof(AboutView));
         View(ViewName.GuestView, typeof(BeltaTiaGuestViewModel));
-        View(ViewName.ProductContainerView, Engine.BuildPrefab("ProductContainerView"));
     }
 }

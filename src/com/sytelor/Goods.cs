@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace com.sytelor
 {
@@ -42,6 +44,67 @@ namespace com.sytelor
         public string image_256;
         public string image_512;
         public string image;
+
+        #region Images
+        public void GetThumbnail(Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(thumbnail, cb);
+        }
+
+        public void GetThumbnail_256(Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(image_256, cb);
+        }
+
+        public void GetImage_512(Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(image_512, cb);
+        }
+
+        public void GetOriginalImage(Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(image, cb);
+        }
+
+        public void GetOriginalImageUrl(Action<string> cb)
+        {
+            cb(image);
+        }
+
+        /// <summary>
+        /// A scene photo of case_list; the photo itself serves as its thumbnail.
+        /// </summary>
+        public void GetCaseThumbnail(string caseEntry, Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(caseEntry, cb);
+        }
+
+        public void GetCaseImage(string caseEntry, Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(caseEntry, cb);
+        }
+        #endregion
+
+        public string GetCategoryName()
+        {
+            return stc_name;
+        }
+
+        /// <summary>
+        /// The use's name, null when the product has none.
+        /// </summary>
+        public void GetProductType(Action<string> cb)
+        {
+            cb(goods_use_name);
+        }
+
+        /// <summary>
+        /// Asks the server whether the product is among the account's favourites.
+        /// </summary>
+        public void IsInFavorite(Action<bool> cb)
+        {
+            ModelInfo.GetGoodsFavorite(keyValue => cb(keyValue.Key && keyValue.Value.list.Contains(goods_commonid)), false);
+        }
     }
 
     /// <summary>

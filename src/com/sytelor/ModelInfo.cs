@@ -25,11 +25,15 @@ namespace com.sytelor
         static readonly Dictionary<string, ResponseModel> _cache = new Dictionary<string, ResponseModel>();
 
         #region Session
+        // Counts logouts, so that a login answered after a logout does not open the session again.
+        static int _logouts;
+
         public static void GetToken(string account, string password, Action<KeyValuePair<bool, TokenResponseModel>> cb, bool isCache)
         {
+            int logouts = _logouts;
             _Post<TokenResponseModel>("login", keyValue =>
             {
-                if (keyValue.Key)
+                if (keyValue.Key && logouts == _logouts)
                     Token = keyValue.Value.token;
                 cb(keyValue);
             }, isCache, "account", account, "password", password);
@@ -50,6 +54,7 @@ namespace com.sytelor
         {
             _Post("logout", cb, false);
             Token = null;
+            _logouts++;
         }
         #endregion
 
