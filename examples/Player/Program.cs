@@ -51,7 +51,7 @@ public static class Program
         for (int i = 0; i < root.childCount; i++)
         {
             Transform view = root.GetChild(i);
-            if (!view.gameObject.activeInHierarchy)
+            if (!view.gameObject.activeInHierarchy || view.GetComponent<Camera>() != null)
                 continue;
             List<string> labels = new List<string>();
             foreach (UILabel label in view.GetComponentsInChildren<UILabel>())
