@@ -83,6 +83,16 @@ namespace Server
 				return id;
 			}
 		}
+
+		// Raises a room or house scene's version, as a new upload of it would.
+		public void UpdateScene(string code)
+		{
+			lock (_data)
+			{
+				JsonObject scene = _Find(_data["room_scenes"], "code", code) ?? _Find(_data["house_scenes"], "code", code);
+				scene["version"] = (int)scene["version"] + 1;
+			}
+		}
 		#endregion
 
 		#region HTTP

@@ -16,5 +16,36 @@ namespace com.sytelor
                     return settings.RootElement.GetProperty("server").GetString();
             }
         }
+
+        #region Room
+        static Transform _roomRoot;
+
+        /// <summary>
+        /// The parent of the opened room, made on first use.
+        /// </summary>
+        public static Transform RoomRoot
+        {
+            get
+            {
+                if (_roomRoot == null)
+                    _roomRoot = new GameObject("RoomRoot").transform;
+                return _roomRoot;
+            }
+        }
+
+        /// <summary>
+        /// The opened room's object and scene; null while none is open.
+        /// </summary>
+        public static Transform RoomSceneMeshRoot;
+        public static RoomSceneItemModel CurrentRoomSceneInstance;
+
+        /// <summary>
+        /// The pave view's tools: the preview's camera rotation, moving, turning and gap setting of tiles.
+        /// </summary>
+        public static bool IsAutoRotateCamera;
+        public static bool IsEnableTileOffset;
+        public static bool IsEnableTileRotation;
+        public static bool IsEnableTileGap;
+        #endregion
     }
 }

@@ -218,6 +218,7 @@ namespace com.sytelor
         public static async void GetBytes(string url, Action<byte[]> cb)
         {
             byte[] bytes = null;
+            await Task.Yield();
             try
             {
                 HttpResponseMessage response = await _client.GetAsync(url);
@@ -244,9 +245,9 @@ namespace com.sytelor
             string key = name + json;
             ResponseModel cached;
             T reply = null;
+            await Task.Yield();
             if (isCache && _cache.TryGetValue(key, out cached))
             {
-                await Task.Yield();
                 reply = (T)cached;
             }
             else

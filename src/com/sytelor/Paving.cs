@@ -1,7 +1,20 @@
+using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace com.sytelor
 {
+    /// <summary>
+    /// The kinds of paving areas in a scene file.
+    /// </summary>
+    public enum PavingAreaType
+    {
+        Floor,
+        WallFront,
+        WallLeft,
+        WallRight
+    }
+
     public class PavingTypeResponseModel : ResponseModel
     {
         public List<PavingTypeItemModel> list;
@@ -17,5 +30,10 @@ namespace com.sytelor
         public string display_channel_number;
         public string product_type_id;
         public string thumbnail;
+
+        public void GetThumbnail(Action<Texture2D> cb)
+        {
+            ModelInfo.GetTexture(thumbnail, cb);
+        }
     }
 }
