@@ -1399,10 +1399,10 @@ public class PaveViewModel : MonoBehaviour
 	private void _InitLight ()
 	{
 		_isOpenLightSetting = true;
+		_changeSliderEvent = _LightEvent;	
 		//设置
 		_brickGapWidthAndLightSlider.value = ShaderUtility.GlobalLightIntensity;
 		_brickGapWidthAndLightFg.fillAmount = ShaderUtility.GlobalLightIntensity;
-		_changeSliderEvent = _LightEvent;	
 		//界面化
 		_switchBtnBox.enabled = false;
 		_switchBtnIconGo.SetActive (false);

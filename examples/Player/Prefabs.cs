@@ -15,6 +15,7 @@ public static partial class Prefabs
         RegisterPopups();
         RegisterStartViews();
         RegisterCatalogue();
+        RegisterPave();
     }
 
     /// <summary>
