@@ -85,7 +85,18 @@ public class PaveTests : AppTest
         Click(_pave, "_favorites");
         Until(() => Products().SequenceEqual(new[] { "雅典白玉", "冰晶白" }));
         Assert.Equal("", Field<UIInput>(_pave, "_search").value);
-        Assert.Equal((Color)Manager.SelectColor, Field<GameObject>(_pave, "_favorites").GetComponentInChildren<UILabel>().color);
+        UILabel favourites = Field<GameObject>(_pave, "_favorites").GetComponentInChildren<UILabel>();
+        Assert.Equal((Color)Manager.SelectColor, favourites.color);
+
+        // A series from the series list fills it too.
+        PaveView_SeriesControl series = PaveView_SeriesControl.Instance;
+        Click(series, "_seriesBtn");
+        Transform list = Field<UIGrid>(series, "_grid").transform;
+        Until(() => list.childCount == 4);
+        Engine.Click(list.GetChild(1).gameObject);
+        Until(() => Products().SequenceEqual(new[] { "冰晶白", "冰晶白腰线", "素色灰", "山水背景墙" }));
+        Assert.False(Field<GameObject>(series, "_seriesList").activeSelf);
+        Assert.Equal((Color)Manager.Color51, favourites.color);
     }
 
     [Fact]
@@ -309,7 +320,19 @@ public class PaveTests : AppTest
         FullShot share = Field<FullShot>(_pave, "_fullShot");
         Engine.Run(1.1f);
         Assert.False(Field<GameObject>(_pave, "_fullScreen").activeSelf);
+        Assert.Equal(1, Field<TweenAlpha>(share, "_tweenAlpha").GetComponent<UISprite>().alpha);
         return share;
+    }
+
+    /// <summary>
+    /// Chooses 720°, keeps the default name and waits for the QR code.
+    /// </summary>
+    static void Make(FullShot share)
+    {
+        Click(share, "_share720");
+        Until(() => Field<GameObject>(share, "_creat").activeSelf);
+        Click(share, "_sureShare");
+        Until(() => Field<GameObject>(share, "_share").activeSelf);
     }
 
     [Fact]
@@ -335,6 +358,25 @@ public class PaveTests : AppTest
     }
 
     [Fact]
+    public void Panorama_SeeIt_ShowsTheList_WhoseBackReturnsToTheRoom()
+    {
+        Server.GiveSlots("demo", 1);
+        FullShot share = Share();
+        Make(share);
+        Click(share, "_gotoSee");
+        Until(() => IsShown(ViewName.FullShotListView));
+        Assert.False(IsShown(ViewName.PaveView));
+        Assert.False(AppConfig.RoomRoot.gameObject.activeSelf);
+        Until(() => Field<UIGrid>(FullShotListViewModel._instance, "_grid").transform.childCount == 4);
+
+        Click(FullShotListViewModel._instance, "_back");
+        Engine.Frame();
+        Assert.True(IsShown(ViewName.PaveView));
+        Assert.False(Exists(ViewName.FullShotListView));
+        Assert.True(AppConfig.RoomRoot.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void Panorama_SlotsFull_GoesToTheList_TheTrialAccountIsAskedToOverwrite()
     {
         FullShot share = Share();
@@ -350,10 +392,7 @@ public class PaveTests : AppTest
     public void Panorama_OfTheTrialAccount_SeeItOpensIt_AndBackReturnsToTheRoom()
     {
         FullShot share = Share("trial");
-        Click(share, "_share720");
-        Until(() => Field<GameObject>(share, "_creat").activeSelf);
-        Click(share, "_sureShare");
-        Until(() => Field<GameObject>(share, "_share").activeSelf);
+        Make(share);
         Click(share, "_gotoSee");
         Until(() => IsShown(ViewName.FullShotView));
         Assert.Equal("现代简约客厅", Field<UILabel>(FullShotViewModel._instance, "_title").text);

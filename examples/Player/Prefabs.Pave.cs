@@ -1,6 +1,8 @@
-using System;
 using UnityEngine;
 
+/// <summary>
+/// The pave view with its panels, VR, the panorama viewer, and the panorama list's menu and items.
+/// </summary>
 public static partial class Prefabs
 {
     static void RegisterPave()
@@ -47,7 +49,7 @@ public static partial class Prefabs
         // Gap and light panel.
         GameObject adjust = Engine.Field<GameObject>(pave, "_adjustGroup");
         adjust.AddComponent<TweenAlpha>();
-        adjust.AddComponent<TweenScale>().from = Vector3.one * 0.8f;
+        adjust.AddComponent<TweenScale>().from = adjust.transform.localScale = Vector3.one * 0.8f;
         adjust.AddComponent<TweenPosition>();
         adjust.transform.SetParent(Engine.Field<GameObject>(pave, "_adjustRoot").transform, false);
         Engine.Field<GameObject>(pave, "_adjustRoot").SetActive(false);
@@ -74,6 +76,7 @@ public static partial class Prefabs
 
         View(ViewName.VRView, Engine.BuildPrefab("VRView"));
         View(ViewName.FullShotView, typeof(FullShotViewModel));
+
         // The panorama list's menu and items.
         FullShotListViewModel panoramas = Resources.Load<GameObject>("View/16-9/FullShotListView").GetComponent<FullShotListViewModel>();
         Engine.Field<GameObject>(panoramas, "_item").SetActive(false);
@@ -81,6 +84,7 @@ public static partial class Prefabs
         Engine.AddChild(Engine.Field<GameObject>(panoramas, "_item"), "Thumbnail", typeof(UITexture));
         FullShotMenu menu = Engine.Field<FullShotMenu>(panoramas, "_menu");
         Engine.SetField(menu, "_prefab", Engine.BuildPrefab(typeof(FullShotType)).GetComponent<FullShotType>());
+        Engine.Field<GameObject>(menu, "_close").SetActive(false);
         foreach (string list in new[] { "space", "style" })
         {
             // Each button list sits in its switch's background, whose first child is the grid.
