@@ -17,6 +17,7 @@ public static partial class Prefabs
         RegisterCatalogue();
         RegisterCustomers();
         RegisterCompany();
+        RegisterPave();
     }
 
     /// <summary>
