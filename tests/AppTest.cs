@@ -20,6 +20,8 @@ public abstract class AppTest : IDisposable
         Engine.Reset();
         Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "app-test-" + Guid.NewGuid().ToString("N"));
         LoginInfo.Clear();
+        // The app works the screen shape out once per process; every test shares the default 16:9 one.
+        Assert.True(Manager.IsMobile);
         Scene.Load(Server.Url);
     }
 
