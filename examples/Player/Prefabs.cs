@@ -16,6 +16,7 @@ public static partial class Prefabs
         RegisterStartViews();
         RegisterCatalogue();
         RegisterPave();
+        RegisterScenes();
     }
 
     /// <summary>
