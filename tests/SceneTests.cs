@@ -13,7 +13,7 @@ public class SceneTests : AppTest
     SceneViewModel _list;
 
     /// <summary>
-    /// Logs in and shows the scene list with its rooms, newest first.
+    /// Logs in and shows the scene list with its rooms, newest first, and the menu's room spaces.
     /// </summary>
     void OpenList()
     {
@@ -22,7 +22,7 @@ public class SceneTests : AppTest
         ViewManager.HideView(ViewName.ProductContainerView);
         Engine.Frame();
         _list = Shown<SceneViewModel>();
-        Until(() => Names().Length == 6);
+        Until(() => Names().Length == 6 && Field<UITable>(_list, "_SpaceTypeParent").transform.childCount == 5);
     }
 
     SceneImage[] Items()
@@ -94,7 +94,6 @@ public class SceneTests : AppTest
         Assert.True(Field<GameObject>(_list, "_sceneMenu").activeSelf);
         Assert.False(Field<BoxCollider>(_list, "_backHome").enabled);
         Filter(() => Type("_SpaceTypeParent", "客厅"), "新中式客厅", "现代简约客厅");
-        Assert.Equal(5, Field<UITable>(_list, "_SpaceTypeParent").transform.childCount);
         Filter(() => Type("_SpaceTypeParent", "全部"), "新中式客厅", "现代简约客厅", "北欧主卧", "简约厨房", "北欧卫生间", "欧式阳台");
         Filter(() => Type("_StyleTypeParent", "北欧"), "北欧主卧", "北欧卫生间");
         Filter(() => Type("_StyleTypeParent", "全部"), "新中式客厅", "现代简约客厅", "北欧主卧", "简约厨房", "北欧卫生间", "欧式阳台");
@@ -223,7 +222,7 @@ public class SceneTests : AppTest
             Engine.Type(Field<UIInput>(pave, "_search"), name);
             Until(() => Field<WrapContent>(pave, "_ProductList").ItemList.Any(t => t.gameObject.activeSelf && t.GetComponent<Product>().Name.text == name));
             Engine.Click(Field<WrapContent>(pave, "_ProductList").ItemList.First(t => t.GetComponent<Product>().Name.text == name).gameObject);
-            Until(() => PavingManager.PavingTypeItem != null);
+            Until(() => Field<PaveView_PavePassProduct[]>(pave, "_pavePassProduct").Any(c => c._ProductModel != null && c._ProductModel.goods_name == name));
         }
         GameObject tile = Field<WrapContent>(pave, "_ProductList").ItemList.First(t => t.GetComponent<Product>().Name.text == "雅典白玉").gameObject;
         tile.SendMessage("OnDragStart");
@@ -264,6 +263,58 @@ public class SceneTests : AppTest
         Assert.True(IsShown(ViewName.PaveView));
         Assert.False(Exists(ViewName.ShareView));
         Assert.True(AppConfig.RoomRoot.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void DeleteMode_HidesTheUpdateTags_AndWhileOpenAClickOnlyClosesIt()
+    {
+        OpenList();
+        Engine.Click(Item("北欧主卧").gameObject);
+        Until(() => State(Item("北欧主卧")) == "打开");
+        Server.UpdateScene("R002");
+        Click(_list, "_openSceneMenu");
+        Filter(() => Click(_list, "_hadDownload"), "北欧主卧");
+        SceneImage item = Items()[0];
+        Assert.Equal("更新", State(item));
+        GameObject tag = Field<GameObject>(item, "_updateTag");
+        Assert.True(tag.activeSelf);
+
+        Engine.LongPress(item.gameObject);
+        Assert.False(tag.activeSelf);
+        Engine.Click(item.gameObject);
+        Assert.False(item._Delete.activeSelf);
+        Assert.True(tag.activeSelf);
+        Assert.False(item._DownLoading.activeSelf);
+
+        Engine.LongPress(item.gameObject);
+        Click(_list, "_allDownload");
+        Assert.False(item._Delete.activeSelf);
+        Assert.Equal(CacheType.Cached, _list._CacheType);
+
+        // Out of delete mode the click downloads the update.
+        Engine.Click(item.gameObject);
+        Assert.True(item._DownLoading.activeSelf);
+        Until(() => State(item) == "打开");
+    }
+
+    [Fact]
+    public void AHouseWithAnUpdate_DownloadsAgain_InsteadOfOpeningItsPlan()
+    {
+        OpenList();
+        Filter(() => Click(_list, "_houseScene"), "滨江府 B户型", "阳光花园 A户型");
+        Engine.Click(Item("滨江府 B户型").gameObject);
+        Until(() => State(Item("滨江府 B户型")) == "打开");
+        Server.UpdateScene("H002");
+        Click(_list, "_houseScene");
+        SceneImage house = Item("滨江府 B户型");
+        Until(() => State(house) == "更新");
+
+        Engine.Click(house.gameObject);
+        Assert.True(house._DownLoading.activeSelf);
+        Assert.False(IsShown(ViewName.SceneHotSpotView));
+        Until(() => State(house) == "打开");
+        Engine.Click(house.gameObject);
+        Assert.True(IsShown(ViewName.SceneHotSpotView));
     }
 
     static Texture2D Png(string path)
