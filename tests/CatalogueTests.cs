@@ -315,9 +315,6 @@ public class CatalogueTests : AppTest
     [InlineData("_intoMoreView", ViewName.MoreView)]
     public void MenuEntries_ShowTheirViews_AndHideTheCatalogue(string entry, ViewName view)
     {
-        // Views whose issues have not joined them yet are bare placeholders here.
-        if (Resources.Load<Transform>("View/16-9/" + view) == null)
-            Prefabs.View(view, Engine.BuildPrefab(view.ToString()));
         Open();
         ProductContainerView_Menu menu = Field<ProductContainerView_Menu>(_catalogue, "_menu");
         Click(_catalogue, "_openMeun");

@@ -420,6 +420,7 @@ public class PaveTests : AppTest
         Assert.NotSame(shot, _pave.Printscreen);
         Assert.False(AppConfig.RoomRoot.gameObject.activeSelf);
         Assert.True(Field<GameObject>(_pave, "_fullScreen").activeSelf);
+        Assert.True(IsShown(ViewName.ShareView));
     }
 
     [Fact]

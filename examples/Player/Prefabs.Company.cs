@@ -87,8 +87,6 @@ public static partial class Prefabs
         UIScrollView pan = Engine.Field<UIScrollView>(view, "_ScrollView");
         pan.gameObject.AddComponent<SpringPanel>().enabled = false;
         bigPicture.transform.parent = pan.transform;
-
-        View(ViewName.SceneView, Engine.BuildPrefab("SceneView"));
     }
 
     /// <summary>

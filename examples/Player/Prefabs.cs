@@ -18,6 +18,7 @@ public static partial class Prefabs
         RegisterCustomers();
         RegisterCompany();
         RegisterPave();
+        RegisterScenes();
     }
 
     /// <summary>
