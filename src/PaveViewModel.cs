@@ -353,7 +353,7 @@ public class PaveViewModel : MonoBehaviour
 		if (productModel.goods_common_use == "9" || productModel.goods_common_use == "11") {
 			InitZhuZhuanPassInfo (productModel);
 			_SetPassProduct = delegate(GoodsCommonItemModel product) {
-				if (productUse == combineUse) {
+				if (product.goods_common_use == combineUse) {
 					SetZhuZhuanPassInfo (product);
 				} else {
 					SetJiaoZhuanPassInfo (product);

@@ -177,6 +177,17 @@ public class PaveTests : AppTest
     }
 
     [Fact]
+    public void ACornerTile_AfterItsMainTile_GoesToTheCornerChannel()
+    {
+        Open();
+        Engine.Click(Find("冰晶白").gameObject);
+        Until(() => Channels()[0] == "冰晶白");
+        Engine.Click(Find("冰晶白腰线").gameObject);
+        Until(() => Channels()[2] == "冰晶白腰线");
+        Assert.Equal(new[] { "冰晶白", "冰晶白", "冰晶白腰线", "-" }, Channels());
+    }
+
+    [Fact]
     public void ALayoutClicked_BecomesThePavingType_AndOpensItsChannels()
     {
         Open();
