@@ -235,7 +235,7 @@ namespace com.sytelor
                 GameObject mesh = new GameObject(area.name, typeof(MeshRenderer), typeof(BoxCollider));
                 mesh.transform.SetParent(room.transform, false);
                 mesh.transform.localPosition = new Vector3(area.position[0], area.position[1], area.position[2]);
-                mesh.transform.localEulerAngles = new Vector3(area.rotation[0], area.rotation[1], area.rotation[2]);
+                mesh.transform.localRotation = Quaternion.Euler(area.rotation[0], area.rotation[1], area.rotation[2]);
                 mesh.GetComponent<BoxCollider>().size = new Vector3(area.size[0], area.size[1], 0.01f);
                 areas.Add(new PavingAreaInfo { Name = area.name, Type = Enum.Parse<PavingAreaType>(area.type), Renderer = mesh.GetComponent<Renderer>() });
             }

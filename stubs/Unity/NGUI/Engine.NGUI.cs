@@ -32,7 +32,6 @@ namespace UnityEngine
 			foreach (Vector2 delta in deltas)
 			{
 				UICamera.currentTouch.delta = delta;
-				UICamera.currentTouch.pos += delta;
 				go.SendMessage("OnDrag", delta);
 			}
 			go.SendMessage("OnDragEnd");

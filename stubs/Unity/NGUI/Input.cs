@@ -105,7 +105,6 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 delta;
-		public Vector2 pos;
 	}
 
 	static Camera mCamera;

@@ -94,12 +94,6 @@ namespace UnityEngine
 			get { return _material ?? (_material = new Material()); }
 			set { _material = value; }
 		}
-
-		public Material sharedMaterial
-		{
-			get { return material; }
-			set { _material = value; }
-		}
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -108,33 +102,11 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
 		readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
-
-		public Material() { }
-
-		public Color color
-		{
-			get { return GetColor("_Color"); }
-			set { SetColor("_Color", value); }
-		}
-
-		public Texture mainTexture
-		{
-			get { return GetTexture("_MainTex"); }
-			set { SetTexture("_MainTex", value); }
-		}
 
 		public void SetFloat(string name, float value) { _floats[name] = value; }
 		public float GetFloat(string name) { _floats.TryGetValue(name, out float v); return v; }
 		public void SetColor(string name, Color value) { _colors[name] = value; }
 		public Color GetColor(string name) { _colors.TryGetValue(name, out Color v); return v; }
-		public void SetTexture(string name, Texture value) { _textures[name] = value; }
-		public Texture GetTexture(string name) { _textures.TryGetValue(name, out Texture v); return v; }
-
-		public bool HasProperty(string name)
-		{
-			return _floats.ContainsKey(name) || _colors.ContainsKey(name) || _textures.ContainsKey(name);
-		}
 	}
 
 	public class Collider : Component
@@ -158,7 +130,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000;
 
 		public static Camera main
 		{

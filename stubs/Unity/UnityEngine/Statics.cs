@@ -6,35 +6,25 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static readonly System.Diagnostics.Stopwatch _clock = System.Diagnostics.Stopwatch.StartNew();
 		internal static double now;
 
 		public static float deltaTime { get; internal set; } = 0.02f;
 		public static float time { get { return (float)now; } }
-		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return (float)_clock.Elapsed.TotalSeconds; } }
 	}
 
 	public static class Input
 	{
 		public static bool GetKeyDown(KeyCode key) { return Engine.keys.Contains(key); }
-		public static bool GetKey(KeyCode key) { return Engine.keys.Contains(key); }
-		public static bool GetMouseButtonDown(int button) { return Engine.mouseDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return Engine.mouseUp.Contains(button); }
-		public static bool GetMouseButton(int button) { return Engine.mouseHeld.Contains(button) || Engine.mouseDown.Contains(button); }
 		public static Vector3 mousePosition { get { return Engine.MousePosition; } }
 	}
 
 	public enum KeyCode
 	{
 		None = 0,
-		Backspace = 8,
 		Tab = 9,
 		Return = 13,
-		Escape = 27,
-		Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		A = 97,
 		KeypadEnter = 271,
 	}
 
@@ -57,8 +47,6 @@ namespace UnityEngine
 		public static string version { get { return Engine.Version; } }
 		public static RuntimePlatform platform { get { return Engine.Platform; } }
 		public static SystemLanguage systemLanguage { get { return Engine.Language; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static bool isPlaying { get { return true; } }
 
 		public static string persistentDataPath
 		{
@@ -73,36 +61,28 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
 		WindowsPlayer = 2,
 		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
-		LinuxPlayer = 13,
 	}
 
 	public enum SystemLanguage
 	{
-		Chinese, English, French, German, Japanese, Korean, Spanish, ChineseSimplified, ChineseTraditional, Unknown,
+		Chinese, English, French, Spanish, ChineseSimplified, ChineseTraditional,
 	}
 
 	public enum PrimitiveType
 	{
-		Sphere, Cube, Plane, Quad,
+		Sphere,
 	}
 
+	// The editor's console is not here: messages are dropped.
 	public static class Debug
 	{
-		public static void Log(object message) { Write("", message); }
-		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogError(object message) { Write("Error: ", message); }
-
-		static void Write(string kind, object message)
-		{
-			if (Engine.Verbose)
-				Console.WriteLine(kind + message);
-		}
+		public static void Log(object message) { }
+		public static void LogWarning(object message) { }
+		public static void LogError(object message) { }
 	}
 
 	public static class Resources
@@ -148,6 +128,5 @@ namespace UnityEngine
 
 	public class AsyncOperation
 	{
-		public bool isDone { get { return true; } }
 	}
 }

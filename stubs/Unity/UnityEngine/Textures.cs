@@ -31,8 +31,6 @@ namespace UnityEngine
 		}
 
 		public Color32[] GetPixels32() { return (Color32[])Pixels.Clone(); }
-		public void SetPixels32(Color32[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
-		public Color GetPixel(int x, int y) { return Pixels[Mathf.Clamp(y, 0, _height - 1) * _width + Mathf.Clamp(x, 0, _width - 1)]; }
 		public void Apply() { }
 
 		public void SetPixel(int x, int y, Color color)
