@@ -142,10 +142,14 @@ public class CatalogueTests : AppTest
         Assert.Single(Names(grid));
 
         Click(_catalogue, "_sync");
+        Transform spinner = Field<GameObject>(_catalogue, "_syncFg").GetComponentInChildren<SyncGogo>().transform;
+        Engine.Frame();
         Assert.True(Field<GameObject>(_catalogue, "_syncFg").activeSelf);
+        Assert.NotEqual(Quaternion.identity, spinner.rotation);
         Until(() => Names(grid).Length == 2);
         Assert.Equal(new[] { "仿古红", "新品仿古" }, Names(grid));
         Assert.False(Field<GameObject>(_catalogue, "_syncFg").activeSelf);
+        Assert.Equal(Quaternion.identity, spinner.rotation);
         Assert.Contains("\"goods_commonid\":" + added, File.ReadAllText(Path.Combine(Application.persistentDataPath, "Goods.json")));
     }
 

@@ -21,7 +21,9 @@ public static partial class Prefabs
         GameObject back = Engine.AddChild(view, "BackLastSeries");
         Engine.Field<GameObject>(catalogue, "_backLastSeries").transform.parent = back.transform;
         back.SetActive(false);
-        Engine.Field<GameObject>(catalogue, "_syncFg").SetActive(false);
+        GameObject syncFg = Engine.Field<GameObject>(catalogue, "_syncFg");
+        Engine.AddChild(syncFg, "Spinner", typeof(UISprite), typeof(SyncGogo));
+        syncFg.SetActive(false);
         Engine.Field<GameObject>(catalogue, "_waiting").SetActive(false);
         InputLabels(view);
 

@@ -2,8 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Stands in for the app's prefabs: each view is built from its script (one child per serialized
-/// reference), plus the few named children the code looks up, and registered where the app loads it.
+/// The app's prefabs in their plainest working form: each view is built from its script (one child per
+/// serialized reference), plus the few named children the code looks up, and registered where the app
+/// loads it.
 /// </summary>
 public static partial class Prefabs
 {
