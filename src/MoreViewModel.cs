@@ -14,12 +14,15 @@ public class MoreViewModel : MonoBehaviour
     [SerializeField]
     GameObject _About;
     [SerializeField]
+    GameObject _Guest;
+    [SerializeField]
     GameObject _Quit;
     void Start()
     {
         UIEventListener.Get(_Back).onClick += OnBack;
         UIEventListener.Get(_calculator).onClick += _OnCalculator;
         UIEventListener.Get(_About).onClick += OnAbout;
+        UIEventListener.Get(_Guest).onClick += OnGuest;
         UIEventListener.Get(_Quit).onClick += OnQuit;
         _account.text = LoginInfo.Read().Account;
         // The full screen switch only applies on Windows; elsewhere it is hidden and About is
@@ -85,6 +88,11 @@ public class MoreViewModel : MonoBehaviour
         {
             ViewManager.DeleView(ViewName.CalculatorView);
         }
+    }
+    void OnGuest(GameObject g)
+    {
+        ViewManager.ShowView(ViewName.GuestView);
+        ViewManager.HideView(ViewName.MoreView);
     }
     void OnFullScreen(GameObject g)
     {

@@ -1032,12 +1032,13 @@ public class PaveViewModel : MonoBehaviour
 			return;
 		}
 		UIEventListener.Get (_backFromSwitchArea).onClick += _CloseSwitchArea;
-		// 非编辑器 & 场景内不支持VR  放在这个判断之前的原因是不希望发现不支持以后，还要 添加事件，多余事件
+		// Added before the check: the view is only hidden between rooms, so a later room may support VR.
+		UIEventListener.Get (_VR).onClick += _OnVR;
+		// 非编辑器 & 场景内不支持VR
 		if (Application.platform != RuntimePlatform.WindowsEditor && !AppConfig.CurrentRoomSceneInstance.IsSupportVR ()) {
 			_VR.SetActive (false);
 			return;
 		}
-		UIEventListener.Get (_VR).onClick += _OnVR;
 	}
 
 	private void OnEnable_RightUI ()

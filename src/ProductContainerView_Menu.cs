@@ -10,6 +10,8 @@ public class ProductContainerView_Menu : MonoBehaviour
     [SerializeField]
     GameObject _back;
     [SerializeField]
+    GameObject _intoHomeView;
+    [SerializeField]
     GameObject _intoSceneView;
     [SerializeField]
     GameObject _intoFullShot;
@@ -26,6 +28,7 @@ public class ProductContainerView_Menu : MonoBehaviour
     void Start()
     {
         UIEventListener.Get(_back).onClick += _CloseMenuGroup;
+        UIEventListener.Get(_intoHomeView).onClick += _OnIntoHomeView;
         UIEventListener.Get(_intoSceneView).onClick += _OnIntoSceneList;
         UIEventListener.Get(_intoFullShot).onClick += _OnIntoFullShot;
         UIEventListener.Get(_intoGuestView).onClick += _OnIntoGuestView;
@@ -63,6 +66,11 @@ public class ProductContainerView_Menu : MonoBehaviour
     #endregion
     #region on Menu
 
+    void _OnIntoHomeView(GameObject g)
+    {
+        ViewManager.ShowView(ViewName.HomeView);
+        ViewManager.HideView(ViewName.ProductContainerView);
+    }
     void _OnIntoSceneList(GameObject g)
     {
         ViewManager.ShowView(ViewName.SceneView);

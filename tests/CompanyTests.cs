@@ -16,6 +16,19 @@ public class CompanyTests : AppTest
         return Shown<T>();
     }
 
+    /// <summary>
+    /// Logs in and opens the home menu from the catalogue's side menu.
+    /// </summary>
+    static HomeViewModel Home()
+    {
+        Login();
+        Click(Shown<ProductContainerViewModel>(), "_openMeun");
+        Click(Field<ProductContainerView_Menu>(Shown<ProductContainerViewModel>(), "_menu"), "_intoHomeView");
+        Engine.Frame();
+        Assert.False(IsShown(ViewName.ProductContainerView));
+        return Shown<HomeViewModel>();
+    }
+
     static string Toast()
     {
         Transform toast = ViewManager.UIRoot.Find("Toast");
@@ -40,7 +53,7 @@ public class CompanyTests : AppTest
     [Fact]
     public void Home_ItsButtonsPlayInAfterOneSecond()
     {
-        HomeViewModel home = Open<HomeViewModel>(ViewName.HomeView);
+        HomeViewModel home = Home();
         Transform more = Field<MyButton_OnOffIcon>(home, "_more").transform;
         Engine.Run(0.9f);
         Assert.Equal(-1000, more.localPosition.x);
@@ -56,7 +69,7 @@ public class CompanyTests : AppTest
     [InlineData("_more", ViewName.MoreView, ViewName.None)]
     public void Home_EachButtonShowsItsViewAndHidesHome(string button, ViewName view, ViewName also)
     {
-        Click(Open<HomeViewModel>(ViewName.HomeView), button);
+        Click(Home(), button);
         Assert.True(IsShown(view));
         Assert.True(also == ViewName.None || IsShown(also));
         Assert.False(IsShown(ViewName.HomeView));
@@ -65,7 +78,7 @@ public class CompanyTests : AppTest
     [Fact]
     public void ChildMenu_TabsSwitchTheChildViews_AndBackReturnsHome()
     {
-        Click(Open<HomeViewModel>(ViewName.HomeView), "_intoCompanyContent");
+        Click(Home(), "_intoCompanyContent");
         Engine.Frame();
         ChildMenuViewModel menu = Shown<ChildMenuViewModel>();
         UILabel company = Field<UILabel>(menu, "_Company"), certificate = Field<UILabel>(menu, "_Certificate");
@@ -103,8 +116,9 @@ public class CompanyTests : AppTest
     [Fact]
     public void CompanyProfile_ShowsTheIntroAndPicture_AndTheHintUntilTheEnd()
     {
-        Login();
-        CompanyProfileViewModel profile = Open<CompanyProfileViewModel>(ViewName.CompanyProfileView);
+        Click(Home(), "_intoCompanyContent");
+        Engine.Frame();
+        CompanyProfileViewModel profile = Shown<CompanyProfileViewModel>();
         UILabel content = Field<UILabel>(profile, "_ProfileContent");
         UITexture picture = Field<UITexture>(profile, "_CompanyPicture");
         TweenAlpha hint = Field<TweenAlpha>(profile, "_MoreContent");

@@ -78,10 +78,11 @@ public class MoreTests : AppTest
     }
 
     [Fact]
-    public void GuestView_BackReturnsToMore()
+    public void GuestView_OpensFromMore_AndBackReturnsToMore()
     {
-        ViewManager.ShowView(ViewName.GuestView);
+        Click(OpenMore(), "_Guest");
         Engine.Frame();
+        Assert.False(IsShown(ViewName.MoreView));
         Click(Shown<BeltaTiaGuestViewModel>(), "_Back");
         Engine.Frame();
         Assert.True(IsShown(ViewName.MoreView));

@@ -322,6 +322,11 @@ public class PaveTests : AppTest
         Assert.True(IsShown(ViewName.VRView));
         Assert.True(XRSettings.enabled);
         Assert.False(Field<GameObject>(_pave, "_fullScreen").activeSelf);
+        Engine.Frame();
+        Click(Shown<VRViewModel>(), "_Back");
+        Assert.False(XRSettings.enabled);
+        Assert.False(IsShown(ViewName.VRView));
+        Assert.True(Field<GameObject>(_pave, "_fullScreen").activeSelf && Field<GameObject>(_pave, "_VR").activeSelf);
     }
 
     FullShot Share(string account = "demo")

@@ -3,6 +3,7 @@ using System.Linq;
 using com.sytelor;
 using Device;
 using UnityEngine;
+using UnityEngine.XR;
 using Xunit;
 
 /// <summary>
@@ -144,6 +145,18 @@ public class SceneTests : AppTest
         Assert.Null(AppConfig.CurrentRoomSceneInstance);
         Assert.Equal("129", item._SceneUseTime.text);
         Until(() => item.MainTexture.mainTexture != thumbnail);
+    }
+
+    [Fact]
+    public void TheVRButton_AfterARoomWithoutVR_TurnsVROn()
+    {
+        OpenList();
+        Click(Open("北欧主卧"), "_BackSceneView");
+        Until(() => IsShown(ViewName.SceneView));
+        PaveViewModel pave = Open("北欧卫生间");
+        Click(pave, "_VR");
+        Assert.True(XRSettings.enabled);
+        Assert.True(IsShown(ViewName.VRView));
     }
 
     [Fact]

@@ -32,7 +32,7 @@ public static partial class Prefabs
         GameObject open = Engine.Field<GameObject>(menu, "_openMenu");
         Transform group = Engine.Field<TweenPosition>(menu, "_openBtnGroupTween").transform;
         Engine.Field<TweenAlpha>(menu, "_openFgTween").transform.parent = group.parent = open.transform;
-        foreach (string button in new[] { "_back", "_intoSceneView", "_intoFullShot", "_intoGuestView", "_intoMoreView" })
+        foreach (string button in new[] { "_back", "_intoHomeView", "_intoSceneView", "_intoFullShot", "_intoGuestView", "_intoMoreView" })
             Engine.Field<GameObject>(menu, button).transform.parent = group;
         GameObject scenes = Engine.Field<GameObject>(menu, "_intoSceneView");
         Engine.AddChild(scenes, "Line");

@@ -74,7 +74,7 @@ public static partial class Prefabs
             Engine.Field<GameObject>(fullShot, part).SetActive(false);
         InputLabels(fullShot.gameObject);
 
-        View(ViewName.VRView, Engine.BuildPrefab("VRView"));
+        View(ViewName.VRView, typeof(VRViewModel));
         View(ViewName.FullShotView, typeof(FullShotViewModel));
 
         // The panorama list's menu and items.
