@@ -739,7 +739,7 @@ public class PaveViewModel : MonoBehaviour
 			_pavePassProduct [_currentIndex].SetPavePassInfo (productModel);
 			int _tempIndex = _currentIndex + 1 > 1 ? 0 : _currentIndex + 1;
 			_pavePassProduct [_tempIndex].SelectPavePass ();
-			_SwitchSetPassProduct (_tempIndex, productModel);
+			_SwitchSetPassProduct (_currentIndex, productModel);
 			_currentIndex++;
 		}
 	}

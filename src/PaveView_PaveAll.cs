@@ -28,9 +28,9 @@ public class PaveView_PaveAll : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Lists the product's layouts, then sets the product through setPave; with no layout only
-	/// closePave runs. A product of the listed kind (a main tile and its corner tile are one kind)
-	/// keeps the list and its selection.
+	/// Lists the product's layouts, then sets the product through setPave; with no layout the layout
+	/// is cleared, the product is set alone and closePave runs. A product of the listed kind (a main
+	/// tile and its corner tile are one kind) keeps the list and its selection.
 	/// </summary>
 	public void GetPaveSeries (GoodsCommonItemModel product, Action<GoodsCommonItemModel> setPave, Action closePave)
 	{
@@ -42,6 +42,8 @@ public class PaveView_PaveAll : MonoBehaviour
 		ModelInfo.GetPavingType (product.goods_common_use, delegate(KeyValuePair<bool, PavingTypeResponseModel> keyValue) {
 			if (!keyValue.Key || keyValue.Value.list == null || keyValue.Value.list.Count < 1) {
 				_use = null;
+				PavingManager.PavingTypeItem = null;
+				setPave (product);
 				closePave ();
 				return;
 			}
@@ -70,6 +72,10 @@ public class PaveView_PaveAll : MonoBehaviour
 
 	public void Select (int index)
 	{
+		// Nothing listed: a product without layouts keeps the cleared layout.
+		if (_use == null) {
+			return;
+		}
 		_items [index].SetSelect ();
 		PavingManager.PavingTypeItem = _types [index];
 	}

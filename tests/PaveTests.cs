@@ -188,6 +188,33 @@ public class PaveTests : AppTest
     }
 
     [Fact]
+    public void MainTiles_PaveWhatTheirChannelsShow()
+    {
+        Open("R003");
+        Engine.Click(Find("复古青石").gameObject);
+        Until(() => Channels()[0] == "复古青石");
+        Engine.Click(Find("卡拉拉白").gameObject);
+        Drag(Find("复古青石").gameObject, () => { });
+        Assert.Equal(new[] { "卡拉拉白", "复古青石", "", "-" }, Channels());
+        Assert.Equal(new[] { "卡拉拉白", "复古青石" }, Area(PavingAreaType.WallFront).ProductList.Select(p => p.goods_name));
+    }
+
+    [Fact]
+    public void AProductWithoutALayout_PavesItAlone()
+    {
+        Open("R003");
+        Engine.Click(Find("复古青石").gameObject);
+        Until(() => Channels()[0] == "复古青石");
+        Product slab = Find("岩板");
+        Engine.Click(slab.gameObject);
+        Until(() => !Field<GameObject>(PaveView_Pave.Instance, "_group").activeSelf);
+        Drag(slab.gameObject, () => { });
+        PavingAreaInfo wall = Area(PavingAreaType.WallFront);
+        Assert.Null(wall.PavingType);
+        Assert.Equal(new[] { "岩板" }, wall.ProductList.Select(p => p.goods_name));
+    }
+
+    [Fact]
     public void ALayoutClicked_BecomesThePavingType_AndOpensItsChannels()
     {
         Open();
