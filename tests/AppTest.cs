@@ -20,6 +20,9 @@ public abstract class AppTest : IDisposable
         Engine.Reset();
         Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "app-test-" + Guid.NewGuid().ToString("N"));
         LoginInfo.Clear();
+        // The layout and the channels' products are statics for the process, as in the app.
+        PavingManager.PavingTypeItem = null;
+        PavingManager.ProductItem_Main = PavingManager.ProductItem_Red = PavingManager.ProductItem_Green = PavingManager.ProductItem_Blue = null;
         // The app works the screen shape out once per process; every test shares the default 16:9 one.
         Assert.True(Manager.IsMobile);
         Scene.Load(Server.Url);
