@@ -126,6 +126,10 @@ public class FullShot : MonoBehaviour {
 								_OnCancel();
 								ViewManager.ShowView(ViewName.FullShotListView);
 								ViewManager.HideView(ViewName.PaveView);
+								FullShotListViewModel._instance._backDel = delegate {
+									ViewManager.ShowView(ViewName.PaveView);
+									ViewManager.DeleView(ViewName.FullShotListView);
+								};
 							}, delegate { });
 						}
 					}

@@ -514,6 +514,16 @@ public class SceneImage : ItemInfo
     }
     void _OnDelete(GameObject g)
     {
+        if (_roomSceneItemModel != null)
+        {
+            _roomSceneItemModel.Delete();
+        }
+        else
+        {
+            _houseSceneItemModel.Delete();
+        }
+        CancelDele();
+        SceneViewModel.Instance.InstSceneMinImageAction();
     }
 
     /// <summary>

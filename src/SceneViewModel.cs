@@ -129,7 +129,6 @@ public class SceneViewModel : MonoBehaviour {
 			_isOpenClear = true;
 		}
 		_searchText = _search.value.Trim ();
-		_InstRoomImage ();
 		_InstSceneMinImage ();
 	}
 
@@ -593,9 +592,7 @@ public class SceneViewModel : MonoBehaviour {
 			}
 			int count = resModel.list.Count;
 			_ClearChild(_SpaceTypeParent.transform);
-			// The loop stops at count - 1, so the last entry of the response is never turned into
-			// a button; an empty list gives typeCount -1 and no iterations.
-			for (int i = 0, typeCount = count - 1; i < typeCount; i++) {
+			for (int i = 0; i < count; i++) {
 				SceneType st = InstSceneType (_SpaceTypeParent.transform, _ClickSpaceBtn, ref _spaceItemList);
 				st.SetInfo (resModel.list [i].name, resModel.list [i].id, 1);
 			}
@@ -616,7 +613,7 @@ public class SceneViewModel : MonoBehaviour {
 				return;
 			}
 			int count = resModel.list.Count;
-			for (int i = 0, typeCount = count - 1; i < typeCount; i++) {
+			for (int i = 0; i < count; i++) {
 				SceneType st = InstSceneType(_SpaceTypeParent.transform, _ClickSpaceBtn, ref _spaceItemList);
 				st.SetInfo (resModel.list [i].name, resModel.list [i].id, 3);
 			}
@@ -641,7 +638,7 @@ public class SceneViewModel : MonoBehaviour {
 			}
 			int count = resModel.list.Count;
 			_ClearChild(_StyleTypeParent.transform);
-			for (int i = 0, typeCount = count - 1; i < typeCount; i++) {
+			for (int i = 0; i < count; i++) {
 				SceneType st = InstSceneType (_StyleTypeParent.transform, _ClickStyleBtn, ref _styleItemList);
 				st.SetInfo (resModel.list[i].name, resModel.list[i].id, 2);
 			}

@@ -383,7 +383,7 @@ public class ShareViewModel : MonoBehaviour {
 	/// changes nothing else.
 	/// </summary>
 	private void OnClickDetailedInfo (GameObject g) {
-		if (_IsDetailedInfo.Value) {
+		if (!_IsDetailedInfo.Value) {
 			return;
 		}
 		
@@ -391,7 +391,7 @@ public class ShareViewModel : MonoBehaviour {
 	}
 
 	private void OnSelectShareBigImage (GameObject g) {
-		if (_IsBigImage.Value) {
+		if (!_IsBigImage.Value) {
 			return;
 		}
 		

@@ -388,7 +388,7 @@ public class PaveTests : AppTest
     }
 
     [Fact]
-    public void Panorama_SlotsFull_GoesToTheList_TheTrialAccountIsAskedToOverwrite()
+    public void Panorama_SlotsFull_GoesToTheList_WhoseBackReturnsToTheRoom()
     {
         FullShot share = Share();
         Click(share, "_share720");
@@ -397,6 +397,11 @@ public class PaveTests : AppTest
         Engine.Frame();
         Assert.True(IsShown(ViewName.FullShotListView));
         Assert.False(IsShown(ViewName.PaveView));
+
+        Click(FullShotListViewModel._instance, "_back");
+        Engine.Frame();
+        Assert.True(IsShown(ViewName.PaveView));
+        Assert.False(Exists(ViewName.FullShotListView));
     }
 
     [Fact]

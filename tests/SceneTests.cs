@@ -22,7 +22,7 @@ public class SceneTests : AppTest
         ViewManager.HideView(ViewName.ProductContainerView);
         Engine.Frame();
         _list = Shown<SceneViewModel>();
-        Until(() => Names().Length == 6 && Field<UITable>(_list, "_SpaceTypeParent").transform.childCount == 5);
+        Until(() => Names().Length == 6 && Field<UITable>(_list, "_SpaceTypeParent").transform.childCount == 6);
     }
 
     SceneImage[] Items()
@@ -168,12 +168,39 @@ public class SceneTests : AppTest
     }
 
     [Fact]
+    public void TheLastSpaceStyleAndHouseType_GetButtons_ThatFilterToTheirScenes()
+    {
+        OpenList();
+        Click(_list, "_openSceneMenu");
+        Filter(() => Click(_list, "_houseScene"), "滨江府 B户型", "阳光花园 A户型");
+        Filter(() => Type("_SpaceTypeParent", "三室两厅"), "滨江府 B户型");
+        Filter(() => Click(_list, "_SingleScene"), "简约厨房");
+        Filter(() => Type("_SpaceTypeParent", "阳台"), "欧式阳台");
+        Filter(() => Type("_StyleTypeParent", "欧式"), "欧式阳台");
+    }
+
+    [Fact]
+    public void ADownloadedRoom_DeletedInDeleteMode_LeavesTheDownloadedList_AndShowsDownloadAgain()
+    {
+        OpenList();
+        Engine.Click(Item("北欧主卧").gameObject);
+        Until(() => State(Item("北欧主卧")) == "打开");
+        Click(_list, "_openSceneMenu");
+        Filter(() => Click(_list, "_hadDownload"), "北欧主卧");
+        Engine.LongPress(Items()[0].gameObject);
+        Filter(() => Engine.Click(Items()[0]._Delete));
+        Assert.False(SceneImage._IsOpenDelete);
+        Filter(() => Click(_list, "_allDownload"), "新中式客厅", "现代简约客厅", "北欧主卧", "简约厨房", "北欧卫生间", "欧式阳台");
+        Assert.Equal("下载", State(Item("北欧主卧")));
+    }
+
+    [Fact]
     public void Houses_ListWithTheirSpaces_OpenTheirPlan_WhoseHotspotsOpenRooms_AndBackReturns()
     {
         OpenList();
         Filter(() => Click(_list, "_houseScene"), "滨江府 B户型", "阳光花园 A户型");
         Transform spaces = Field<UITable>(_list, "_SpaceTypeParent").transform;
-        Until(() => spaces.GetComponentsInChildren<UILabel>(true).Select(l => l.text).SequenceEqual(new[] { "全部", "一室一厅", "两室一厅" }));
+        Until(() => spaces.GetComponentsInChildren<UILabel>(true).Select(l => l.text).SequenceEqual(new[] { "全部", "一室一厅", "两室一厅", "三室两厅" }));
         SceneImage house = Item("阳光花园 A户型");
         Assert.Equal("阳光花园 A户型", Field<UILabel>(house, "_address").text);
         Assert.Equal("56", house._SceneUseTime.text);
@@ -208,6 +235,11 @@ public class SceneTests : AppTest
         Until(() => !IsShown(ViewName.SceneHotSpotView));
         Assert.True(map == null);
         Assert.Same(Manager.DefaultImage, Field<UITexture>(plan, "_mainTexture").mainTexture);
+
+        // A search lists houses only: no room reply rebinds the listed houses.
+        SceneImage[] houses = Items();
+        Engine.Type(Field<UIInput>(_list, "_search"), "北欧");
+        Assert.False(Engine.Until(() => houses.Any(h => h._HouseSceneModel == null), 1));
     }
 
     [Fact]
@@ -244,7 +276,7 @@ public class SceneTests : AppTest
         Assert.Equal(new[] { "1 雅典白玉 800x800mm", "2 雅典白玉角砖 200x800mm" }, rows.Select(r => Field<UILabel>(r, "_number").text + " " + Field<UILabel>(r, "_name").text + " " + Field<UILabel>(r, "_size").text));
         Assert.Equal(new[] { false, true }, rows.Select(r => Field<GameObject>(r, "_cutLine").activeSelf));
 
-        // Without details the capture ends at the centre; with them, big, at the bottom and doubled.
+        // Without details the capture ends at the centre; big doubles it and turns details off.
         Click(share, "_Share");
         Assert.True(Field<TweenPosition>(share, "_ShareWay").gameObject.activeSelf);
         Click(share, "_ShareToWeChat");
@@ -256,7 +288,7 @@ public class SceneTests : AppTest
         Click(share, "_IsBigImage");
         Click(share, "_ShareToAlbum");
         Texture2D saved = Png(Album.Saved.Last());
-        Assert.Equal((Screen.width * 2, 2880), (saved.width, saved.height));
+        Assert.Equal((Screen.width * 2, 1080), (saved.width, saved.height));
 
         Click(share, "_Back");
         Engine.Frame();

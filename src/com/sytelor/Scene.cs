@@ -119,6 +119,15 @@ namespace com.sytelor
             return _IsDownloaded() && _Read<SceneItemVersion>().version < version;
         }
 
+        /// <summary>
+        /// Removes the stored scene (and a house's floor plan).
+        /// </summary>
+        public void Delete()
+        {
+            File.Delete(_LocalFile(".json"));
+            File.Delete(_LocalFile(".png"));
+        }
+
         protected T _Read<T>()
         {
             return JsonSerializer.Deserialize<T>(File.ReadAllText(_LocalFile(".json")), _json);
