@@ -28,6 +28,7 @@ public class CertificateViewModel : MonoBehaviour
     /// registered.
     /// </summary>
     private Dictionary<GameObject, PictureInfo> _cateItemList = new Dictionary<GameObject, PictureInfo>();
+    private Dictionary<GameObject, int> _itemIndex = new Dictionary<GameObject, int>();//item 当前绑定的数据下标
     private CompanyResourceCategoryItemModel _cateCategoryModel;
 
     /// <summary>
@@ -109,7 +110,7 @@ public class CertificateViewModel : MonoBehaviour
         p.SetBorderColor();
         // The thumbnail texture and item transform are passed so the zoom view can animate from
         // the clicked tile.
-        _OpenBigPictureList(p.UITex, g.transform, p.Index, ref _cateDataList, _BackToCateList);
+        _OpenBigPictureList(p.UITex, g.transform, _itemIndex[g], ref _cateDataList, _BackToCateList);
     }
     #endregion  荣誉证书
 
@@ -191,17 +192,21 @@ public class CertificateViewModel : MonoBehaviour
     private void _SetItemInfo(Dictionary<GameObject, PictureInfo> itemList, List<CompanyResourceItemModel> listData, GameObject item, int index)
     {
         PictureInfo info = itemList[item];
+        _itemIndex[item] = index;
         // Shows the placeholder first because the thumbnail arrives asynchronously and this item
         // may be recycled from another index.
         info.LoadDefaultImage();
         listData[index].GetThumbnail((image) =>
         {
+            // A late callback for an index the recycled item no longer shows is dropped.
+            if (_itemIndex[item] != index)
+            {
+                return;
+            }
             if (image == null)
             {
                 image = Manager.DefaultImage;
             }
-            // index is captured by the closure, so a late callback writes the data of the index
-            // requested at that time.
             info.SetPictureInfo(image, listData[index].name, index);
         });
         info.RollEffct();

@@ -70,17 +70,17 @@ public class CompanyPictureZoom : MonoBehaviour
         _UITex.width = wid;
         _UITex.height = hei;
 
-        // Shrink scales uniformly by whichever side fits the stored size, so the texture's
-        // proportions are kept while returning.
+        // Shrink starts from the texture's full size and scales uniformly by whichever side fits
+        // the stored shape, so the texture's proportions are kept while returning.
         float originalRatio = _originalWidth / (float)_originalHeight;
         float zoom = 1;
         if (originalRatio > _UITex.aspectRatio)
         {
-            zoom = hei / (float)_originalHeight;
+            zoom = tex.height / (float)hei;
         }
         else
         {
-            zoom = wid / (float)_originalWidth;
+            zoom = tex.width / (float)wid;
         }
 
         // Play(false) runs the tweens in reverse, so "from" values are the endpoints reached when
@@ -98,8 +98,8 @@ public class CompanyPictureZoom : MonoBehaviour
         Texture tex = uiTex.mainTexture;
         _UITex.mainTexture = tex;
 
-        // Spread must run before Shrink: these stored sizes are the base that both scale
-        // calculations divide by.
+        // Spread must run before Shrink: these stored sizes are the base that Spread's scale
+        // divides by and the shape that Shrink fits to.
         _originalWidth = uiTex.width;
         _originalHeight = uiTex.height;
         _UITex.width = _originalWidth;

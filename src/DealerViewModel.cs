@@ -183,12 +183,13 @@ public class DealerViewModel : MonoBehaviour
     private void _InstDealerAddress(List<CompanyAgencyItemModel> addressList)
     {
         // Destroy is deferred to the end of the frame, so child indexes stay valid while this loop
-        // runs.
+        // runs; the old labels are hidden at once so the table below lays out only the new ones.
         int count = _dealerAddressParent.childCount;
         if (count > 0)
         {
             for (int i = 0; i < count; i++)
             {
+                _dealerAddressParent.GetChild(i).gameObject.SetActive(false);
                 Destroy(_dealerAddressParent.GetChild(i).gameObject);
             }
         }

@@ -18,7 +18,7 @@ public class MyButton_OnOffIcon : MonoBehaviour {
 	private Color32 _selectColor = Manager.SelectColor; 	// 按钮选中颜色
 
     /// <summary>
-    /// Static, shared by every instance; destroying any button clears it.
+    /// Static, shared by every instance; destroying the selected button clears it.
     /// </summary>
     private static MyButton_OnOffIcon _LastButton;
 
@@ -62,7 +62,9 @@ public class MyButton_OnOffIcon : MonoBehaviour {
 	#region MonoBehaviour Method
 
 	private void OnDestroy () {
-		_LastButton = null;
+		if (_LastButton == this) {
+			_LastButton = null;
+		}
 	}
 	
 	private void OnClick()
@@ -102,14 +104,13 @@ public class MyButton_OnOffIcon : MonoBehaviour {
 			return;
 		}
 
-		// Uses this button's default color, not the previous button's own.
-		_LastButton._btnName.color = _defaultColor;
-		_SetEnglishName (_LastButton, _defaultColor);
+		_LastButton._btnName.color = _LastButton._defaultColor;
+		_SetEnglishName (_LastButton, _LastButton._defaultColor);
 
 		_LastButton._btnSelectIco.SetActive (false);
 
-		if (_mRestAction != null) {
-			_mRestAction ();
+		if (_LastButton._mRestAction != null) {
+			_LastButton._mRestAction ();
 		}
 	}
 

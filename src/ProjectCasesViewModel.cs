@@ -15,6 +15,7 @@ public class ProjectCasesViewModel : MonoBehaviour
 
     List<com.sytelor.CompanyResourceItemModel> _projectCasesData = new List<com.sytelor.CompanyResourceItemModel>();
     Dictionary<GameObject, PictureInfo> _projectItemList = new Dictionary<GameObject, PictureInfo>();
+    Dictionary<GameObject, int> _itemIndex = new Dictionary<GameObject, int>();//item 当前绑定的数据下标
 	/// <summary>
 	/// 大图父级对象
 	/// </summary>
@@ -73,12 +74,15 @@ public class ProjectCasesViewModel : MonoBehaviour
             Debug.Log("工程案例Item没有绑定脚本");
             return;
         }
+        _itemIndex[t.gameObject] = i;
         picInfo.LoadDefaultImage();
 
-        // The thumbnail callback may run after the item has been recycled for another index, since
-        // i is captured by the closure.
+        // The thumbnail callback may run after the item has been recycled for another index; then
+        // it is dropped.
         _projectCasesData[i].GetThumbnail((Texture2D image) =>
         {
+            if (_itemIndex[t.gameObject] != i)
+                return;
             if (image == null)
                 Debug.Log("没有图片！");
             picInfo.SetPictureInfo(image, _projectCasesData[i].name,i);
@@ -102,7 +106,7 @@ public class ProjectCasesViewModel : MonoBehaviour
         PictureInfo picInfo = g.GetComponent<PictureInfo>();
         picInfo.SetBorderColor();
         // The data list is passed by ref so the large-image list works on this screen's list.
-        _OpenBigPictureList(picInfo.UITex,g.transform, picInfo.Index, ref _projectCasesData, _BackToProjectList);
+        _OpenBigPictureList(picInfo.UITex,g.transform, _itemIndex[g], ref _projectCasesData, _BackToProjectList);
 
     }
     #region 打开大图

@@ -15,6 +15,7 @@ public class QualificationsViewModel : MonoBehaviour
 
     List<com.sytelor.CompanyResourceItemModel> _qualificationsData = new List<com.sytelor.CompanyResourceItemModel>();
     Dictionary<GameObject, PictureInfo> _qualificationsItemList = new Dictionary<GameObject, PictureInfo>();
+    Dictionary<GameObject, int> _itemIndex = new Dictionary<GameObject, int>();//item 当前绑定的数据下标
     /// <summary>
     /// 大图父级对象
     /// </summary>
@@ -77,11 +78,14 @@ public class QualificationsViewModel : MonoBehaviour
             Debug.Log("施工资质Item没有绑定脚本！");
             return;
         }
+        _itemIndex[t.gameObject] = i;
         picInfo.LoadDefaultImage();
 
-        // The callback captures i, so it may apply to an item already recycled for another index.
+        // The callback may come after the item was recycled for another index; then it is dropped.
         _qualificationsData[i].GetThumbnail((Texture2D image) =>
         {
+            if (_itemIndex[t.gameObject] != i)
+                return;
             if (image == null)
                 Debug.Log("施工资质没有图片！");
             picInfo.SetPictureInfo(image, _qualificationsData[i].name, i);
@@ -101,7 +105,7 @@ public class QualificationsViewModel : MonoBehaviour
     {
         PictureInfo picInfo = g.GetComponent<PictureInfo>();
         picInfo.SetBorderColor();
-        _OpenBigPictureList(picInfo.UITex, g.transform, picInfo.Index, ref _qualificationsData, _BackToQualificationsList);
+        _OpenBigPictureList(picInfo.UITex, g.transform, _itemIndex[g], ref _qualificationsData, _BackToQualificationsList);
 
     }
     #region 打开大图

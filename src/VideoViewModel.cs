@@ -69,18 +69,20 @@ public class VideoViewModel : MonoBehaviour {
 			return ;
 		}
 
+		// Each item object is mapped to the data it is bound to now, before its thumbnail arrives.
+		_videlDataList [t.gameObject] = _videoData [i];
+
 		picInfo.LoadDefaultImage ();
 
 		_videoData[i].GetThumbnail ((Texture2D image) => {
 
-			if (image == null) {
-				Debug.Log ("视频资源没有图片！");
+			// A late callback for data the recycled item no longer shows is dropped.
+			if (_videlDataList [t.gameObject] != _videoData [i]) {
+				return;
 			}
 
-			// Each item object is mapped to its data only after the thumbnail arrives, and a
-			// reused object keeps its first mapping.
-			if (!_videlDataList.ContainsKey (t.gameObject)) {
-				_videlDataList.Add (t.gameObject, _videoData [i]);
+			if (image == null) {
+				Debug.Log ("视频资源没有图片！");
 			}
 
 			picInfo.SetPictureInfo (image, _videoData[i].name, i);
@@ -91,7 +93,6 @@ public class VideoViewModel : MonoBehaviour {
 
 	private void _ClickProduct (GameObject g) {
 		g.GetComponent <PictureInfo> ().SetBorderColor ();
-		// Relies on the thumbnail callback having already mapped this object.
 		_videlDataList [g].PlayVideo ();
 	}
 	#endregion

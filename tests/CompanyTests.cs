@@ -246,6 +246,7 @@ public class CompanyTests : AppTest
         Assert.Equal("华南", button.transform.Find("Name").GetComponent<UILabel>().text);
         Assert.Equal(3, addresses.childCount);
         Assert.Equal("佛山旗舰店\n佛山市禅城区季华五路12号\n0757-82001234", addresses.GetChild(0).GetComponent<UILabel>().text);
+        Vector3 top = addresses.GetChild(0).localPosition;
 
         Engine.Run(0.3f);
         Assert.Equal(0, dropdown.localScale.y);
@@ -262,6 +263,7 @@ public class CompanyTests : AppTest
         Engine.Run(0.3f);
         Assert.Equal("华东", button.transform.Find("Name").GetComponent<UILabel>().text);
         Assert.Equal(new[] { "上海徐汇店", "杭州西湖店" }, addresses.GetComponentsInChildren<UILabel>().Select(l => l.text.Split('\n')[0]));
+        Assert.Equal(top, addresses.GetChild(0).localPosition);
         Assert.Equal(0, dropdown.localScale.y);
     }
 
@@ -270,10 +272,34 @@ public class CompanyTests : AppTest
     {
         Login();
         VideoViewModel video = Open<VideoViewModel>(ViewName.VideoView);
+        // A tile plays its video before its thumbnail has come, too.
+        List<Transform> items = Field<WrapContent>(video, "_videoList").ItemList;
+        Until(() => items.Count > 1 && items[1].gameObject.activeSelf);
+        Engine.Click(items[1].gameObject);
         PictureInfo second = Tiles(video, "_videoList", 2)[1];
         Engine.Click(second.gameObject);
         Assert.True(Marked(second));
-        Assert.Equal(new[] { Server.Url + "video/res4_2.mp4" }, Engine.PlayedMovies);
+        Assert.Equal(new[] { Server.Url + "video/res4_2.mp4", Server.Url + "video/res4_2.mp4" }, Engine.PlayedMovies);
+    }
+
+    [Fact]
+    public void ResourceList_ARecycledTile_DropsTheThumbnailOfItsOldIndex()
+    {
+        Login();
+        ProjectCasesViewModel cases = Open<ProjectCasesViewModel>(ViewName.ProjectCasesView);
+        WrapContent list = Field<WrapContent>(cases, "_projectCasesList");
+        Until(() => list.ItemList.Count > 0 && list.ItemList[0].gameObject.activeSelf);
+        // The thumbnails are asked for; tile 0's comes back while the user scrolls it to index 4.
+        Engine.Frame();
+        System.Threading.Thread.Sleep(500);
+        UICamera.currentTouch.delta = new Vector2(0, 300);
+        list.ListScrollView.Drag();
+        Engine.Frame();
+        PictureInfo tile = list.ItemList[0].GetComponent<PictureInfo>();
+        UILabel name = Field<UILabel>(tile, "_Name");
+        Assert.NotEqual("国际会展中心", name.text);
+        Until(() => name.text == "市民图书馆");
+        Assert.Equal(4, tile.Index);
     }
 
     [Fact]
