@@ -70,7 +70,7 @@ public class Guest : MonoBehaviour
     /// </summary>
     void _MoveUp()
     {
-        Vector3 targetV3 = _trans.localPosition;
+        Vector3 targetV3 = _springPos.enabled ? _springPos.target : _trans.localPosition;
         targetV3 += new Vector3(0, _distance , 0);
         _springPos.target = targetV3;
         _springPos.enabled = true;
@@ -94,7 +94,7 @@ public class Guest : MonoBehaviour
 
     void _MoveDown()
     {
-        Vector3 targetV3 = _trans.localPosition;
+        Vector3 targetV3 = _springPos.enabled ? _springPos.target : _trans.localPosition;
         targetV3 -= new Vector3(0, _distance, 0);
         _index++;
         _springPos.target = targetV3;
@@ -201,6 +201,7 @@ public class Guest : MonoBehaviour
                   return;
               }
 
+              _guestModel.tryoutItem = model.tryoutItem;
               _SetInvike(true);
               _troutNum.text = model.tryoutItem.tryout_name;
           });
@@ -213,12 +214,13 @@ public class Guest : MonoBehaviour
         ModelInfo.OnSetTryoutStatus(_guestModel.guest_id, SwitchType.Off, keyValue =>
         {
             TryoutStatusSetResponseModel model = keyValue.Value;
-            if (keyValue.Key == false && model != null)
+            if (keyValue.Key == false)
             {
-                PopupsManager.ShowToast(model.errmsg, 2f);
+                PopupsManager.ShowToast(model != null ? model.errmsg : "取消失败，请再试一试！", 2f);
                 return;
             }
 
+            _guestModel.tryoutItem = model.tryoutItem;
             _SetInvike(false);
         });
     }

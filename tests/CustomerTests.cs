@@ -184,6 +184,18 @@ public class CustomerTests : AppTest
         Until(() => Field<UISprite>(rows[1], "_invike").width == 58);
         Assert.Equal(Color.white, Field<UISprite>(rows[1], "_invike").color);
         Assert.False(ServerGuests()[1].tryoutItem.IsEnabled());
+
+        // Each row keeps its new state, so a second click does the reverse; a cancel that gets no
+        // answer says so and leaves the trial on.
+        Click(rows[1], "_invike");
+        Until(() => Field<UISprite>(rows[1], "_invike").width == 62);
+        Click(rows[0], "_invike");
+        Engine.Frame();
+        confirm = ViewManager.UIRoot.Find("ConfirmWithoutTitle").GetComponent<MessageBox>();
+        Server.Dispose();
+        Click(confirm, "_sure");
+        Until(() => Toast() == "取消失败，请再试一试！");
+        Assert.Equal(62, invite.width);
     }
 
     [Fact]
