@@ -79,14 +79,16 @@ public class FullShotType : MonoBehaviour {
 
 	/// <summary>
 	/// Resets and removes at most one entry, the first one in the same group. If that entry is this
-	/// button, _Select then returns early because _lastSelect still points at it.
+	/// button, it stays selected.
 	/// </summary>
 	private void _Rest() {
 		int count = _lasts.Count;
 		for (int i = 0; i < count; i++) {
 			if (_lasts[i]._group == _group) {
-				_lasts[i]._RestColor();
-				_lasts.RemoveAt(i);
+				if (_lasts[i] != this) {
+					_lasts[i]._RestColor();
+					_lasts.RemoveAt(i);
+				}
 				return;
 			}
 		}

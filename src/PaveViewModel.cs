@@ -84,6 +84,7 @@ public class PaveViewModel : MonoBehaviour
 	{
 		Instance = null;
 		_backSceneViewAction = null;
+		Singleton<PavingManager>.Instance.onAreaSettingEvent -= _areaSettingAction;
 		OnDestroy_RightUI ();
 	}
 	void Start ()
@@ -1281,6 +1282,7 @@ public class PaveViewModel : MonoBehaviour
 	private Transform _switchTweenTrans;
 	private Renderer _cacheRender;//当前区域的Render
 	private System.Action _brickBtnAction;//切换砖缝颜色动作
+	private System.Action<Renderer> _areaSettingAction;//区域点击动作
 
 	private void _Start_Setting ()
 	{
@@ -1306,12 +1308,13 @@ public class PaveViewModel : MonoBehaviour
 		EventDelegate.Add (_brickGapColorSlider.onChange, _BrickColorEvent);
 		// The area callback always caches the clicked area's renderer so later width and colour
 		// changes apply to it; the adjust panel opens only while the gap tool is active.
-		Singleton<PavingManager>.Instance.onAreaSettingEvent += delegate(Renderer material) {
+		_areaSettingAction = delegate(Renderer material) {
 			_cacheRender = material;
 			if (AppConfig.IsEnableTileGap) {
 				_InitBrickGap ();				
 			}
 		};
+		Singleton<PavingManager>.Instance.onAreaSettingEvent += _areaSettingAction;
 	}
 
 	/// <summary>

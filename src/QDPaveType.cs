@@ -26,9 +26,11 @@ public class QDPaveType : MonoBehaviour {
 
     void OnDestroy()
     {
-        // Clears the static reference so a destroyed label is never recoloured; this clears it
-        // even when another instance was selected.
-        _LastQDPaveType = null;
+        // Clears the static reference when it is this one, so a destroyed label is never recoloured.
+        if (_LastQDPaveType == this)
+        {
+            _LastQDPaveType = null;
+        }
     }
 
     public void SetSelect()

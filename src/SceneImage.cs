@@ -160,8 +160,8 @@ public class SceneImage : ItemInfo
             progress = _houseSceneItemModel.GetDownloadProgress();
         }
         _progress.fillAmount = progress;
-        // Progress at or above 0.97 is taken as finished, and the button switches to Open.
-        if (progress >= 0.97f)
+        // Progress 1 is finished, and the button switches to Open.
+        if (progress >= 1f)
         {
             _progress.fillAmount = 0;
             _BtnState_Open();

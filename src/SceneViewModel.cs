@@ -531,8 +531,7 @@ public class SceneViewModel : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// While delete mode is open, the first click only closes it; _HadDownload lacks this check and
-	/// always filters.
+	/// While delete mode is open, the first click only closes it.
 	/// </summary>
 	private void _AllDownload (GameObject g) {
 		if (SceneImage._IsOpenDelete) {
@@ -544,6 +543,10 @@ public class SceneViewModel : MonoBehaviour {
 		RestSceneImageList ();
 	}
 	private void _HadDownload (GameObject g) {
+		if (SceneImage._IsOpenDelete) {
+			SceneImage.CancelDele ();
+			return;
+		}
 		_FilterCacheScene (g);
 		_hadDownload.OnSelectType (g);
 		RestSceneImageList ();

@@ -492,7 +492,9 @@ public class PaveTests : AppTest
         Engine.Click(button("_styleParent", "新中式"));
         Assert.Equal(new[] { "新中式客厅" }, titles());
         Engine.Click(button("_spaceParent", "全部"));
+        Engine.Click(button("_spaceParent", "全部"));
         Assert.Equal(new[] { "新中式客厅" }, titles());
+        Assert.Equal(new Color32(252, 157, 21, 255), (Color32)Field<UILabel>(button("_spaceParent", "全部").GetComponent<FullShotType>(), "_name").color);
 
         Engine.Click(grid.GetComponentsInChildren<UILabel>()[0].transform.parent.gameObject);
         Until(() => IsShown(ViewName.FullShotView));
