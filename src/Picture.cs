@@ -187,32 +187,32 @@ public class Picture : ItemInfo
         {
             if (_mProduct[i]._Group == _Group)
             {
-                // This compares the entry's stored index with that same tile's current _index.
-                // They differ only after the tile was given a new Index, for example when a
-                // scrolled tile is reused for another product.
-                if (_mProductIndex[i] == _mProduct[i]._index)
+                // Tiles are reused while scrolling, so the selection follows the stored index to
+                // whichever tile now shows it, and that tile becomes the group's entry.
+                if (_mProductIndex[i] == _index)
                 {
-                    _mProduct[i]._Name.color = Manager.BlueText;
+                    _mProduct[i] = this;
+                    _Name.color = Manager.BlueText;
                     if (hasBorder)
                     {
-                        _mProduct[i]._Border.color = Manager.BlueText;
+                        _Border.color = Manager.BlueText;
                     }
                     else
                     {
-                        _mProduct[i]._Border.gameObject.SetActive(true);
+                        _Border.gameObject.SetActive(true);
                     }
                     return;
                 }
                 else
                 {
-                    _mProduct[i]._Name.color = Manager.YellowText;
+                    _Name.color = Manager.YellowText;
                     if (hasBorder)
                     {
-                        _mProduct[i]._Border.color = Manager.YellowText;
+                        _Border.color = Manager.YellowText;
                     }
                     else
                     {
-                        _mProduct[i]._Border.gameObject.SetActive(false);
+                        _Border.gameObject.SetActive(false);
                     }
                 }
             }

@@ -116,10 +116,14 @@ public class Product : MonoBehaviour
     public void SetProductInfo(GoodsCommonItemModel productModel, int index)
     {
         _InitInfo(productModel, index);
-        // The callback may run after the tile has been given another product. Then the late image
-        // replaces the newer one, because nothing checks which request it came from.
+        // The callback may run after the tile has been given another product; that late image is
+        // dropped so it does not replace the newer one.
         productModel.GetThumbnail(image =>
         {
+            if (_productModel != productModel)
+            {
+                return;
+            }
             if (image == null)
             {
                 Debug.Log("未下载到产品！");
@@ -134,6 +138,10 @@ public class Product : MonoBehaviour
         _InitInfo(productModel, index);
         productModel.GetThumbnail_256(image =>
         {
+            if (_productModel != productModel)
+            {
+                return;
+            }
             if (image == null)
             {
                 Debug.Log("未下载到产品！");
@@ -147,6 +155,7 @@ public class Product : MonoBehaviour
     private void _InitInfo(GoodsCommonItemModel productModel, int index)
     {
         _productModel = productModel;
+        _productAspect = 1f;
         _Name.text = productModel.goods_name;
         _index = index;
         // Shows the default image at the full frame size until the thumbnail arrives, so the
@@ -268,31 +277,32 @@ public class Product : MonoBehaviour
         {
             if (_mProduct[i]._Group == _Group)
             {
-                // Matches only while the selected tile still has the index it had when it was
-                // selected. Otherwise it shows as unselected.
-                if (_mProductIndex[i] == _mProduct[i]._index)
+                // Tiles are reused while scrolling, so the selection follows the stored index to
+                // whichever tile now shows it, and that tile becomes the group's entry.
+                if (_mProductIndex[i] == _index)
                 {
-                    _mProduct[i]._Name.color = Manager.SelectColor;
+                    _mProduct[i] = this;
+                    _Name.color = Manager.SelectColor;
                     if (hasBorder)
                     {
-                        _mProduct[i]._Border.color = Manager.MainColor;
+                        _Border.color = Manager.MainColor;
                     }
                     else
                     {
-                        _mProduct[i]._Border.gameObject.SetActive(true);
+                        _Border.gameObject.SetActive(true);
                     }
                     return;
                 }
                 else
                 {
-                    _mProduct[i]._Name.color = Manager.Color51;
+                    _Name.color = Manager.Color51;
                     if (hasBorder)
                     {
-                        _mProduct[i]._Border.color = Color.white;
+                        _Border.color = Color.white;
                     }
                     else
                     {
-                        _mProduct[i]._Border.gameObject.SetActive(false);
+                        _Border.gameObject.SetActive(false);
                     }
                 }
             }
@@ -305,21 +315,20 @@ public class Product : MonoBehaviour
     /// </summary>
     public void RollEffct1(bool hasBorder = true)
     {
-        // In the border-colour branch both outcomes set SelectColor, so only the version that
-        // toggles the border shows which tile is selected.
         for (int i = 0; i < _mProduct.Count; i++)
         {
             if (_mProduct[i]._Group == _Group)
             {
-                if (_mProductIndex[i] == _mProduct[i]._index)
+                if (_mProductIndex[i] == _index)
                 {
+                    _mProduct[i] = this;
                     if (hasBorder)
                     {
-                        _mProduct[i]._Border.color = Manager.SelectColor;
+                        _Border.color = Manager.SelectColor;
                     }
                     else
                     {
-                        _mProduct[i]._Border.gameObject.SetActive(true);
+                        _Border.gameObject.SetActive(true);
                     }
                     return;
                 }
@@ -327,11 +336,11 @@ public class Product : MonoBehaviour
                 {
                     if (hasBorder)
                     {
-                        _mProduct[i]._Border.color = Manager.SelectColor;
+                        _Border.color = Color.white;
                     }
                     else
                     {
-                        _mProduct[i]._Border.gameObject.SetActive(false);
+                        _Border.gameObject.SetActive(false);
                     }
                 }
             }

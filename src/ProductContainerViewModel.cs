@@ -113,8 +113,8 @@ public class ProductContainerViewModel : MonoBehaviour
         };
         UIEventListener.Get(_sync.gameObject).onClick += _OnSync;
         _InstFirstSeries();
-        // Delayed by 5 seconds; if a category is clicked before then, this call still replaces
-        // that category's products with the full list.
+        // Delayed by 5 seconds; a category, search or favourites chosen before then cancels it, so
+        // the full list does not replace their products.
         Invoke("_InstAllProduct", 5);
     }
     /// <summary>
@@ -317,6 +317,7 @@ public class ProductContainerViewModel : MonoBehaviour
     /// </summary>
     void _InstProduct(GoodsClassItemModel seriesModel)
     {
+        CancelInvoke("_InstAllProduct");
         _ClearSearch();
         _RestFavorite();
         _currentSeries = seriesModel;
@@ -386,6 +387,7 @@ public class ProductContainerViewModel : MonoBehaviour
         {
             return;
         }
+        CancelInvoke("_InstAllProduct");
         ModelManager.GetSearchInAllProducts(_search.value, productList =>
         {
             // A null result would throw on Count here, unlike the favourite and category paths.
@@ -410,6 +412,7 @@ public class ProductContainerViewModel : MonoBehaviour
     void _OnFavorite(GameObject g)
     {
         _favorite.color = Manager.SelectColor;
+        CancelInvoke("_InstAllProduct");
         _ClearSearch();
         Debug.Log("实例化收藏的产品");
         ModelManager.GetFavoriteProducts(productList =>

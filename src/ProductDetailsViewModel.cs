@@ -186,7 +186,7 @@ public class ProductDetailsViewModel : MonoBehaviour
         _productSize.text = productModel.goods_size;
         _productPrice.text = productModel.goods_price;
         // Load results arrive through callbacks, possibly after the view was disabled or given
-        // another product.
+        // another product; the image and favourite results are then dropped.
         productModel.GetProductType((string type) =>
         {
             if (type == null)
@@ -203,6 +203,10 @@ public class ProductDetailsViewModel : MonoBehaviour
         // The downloaded image replaces the 400x400 default placeholder once it arrives.
         productModel.GetImage_512((image) =>
         {
+            if (_productModel != productModel)
+            {
+                return;
+            }
             if (image == null)
             {
                 Debug.Log("没有产品大图！");
@@ -253,6 +257,10 @@ public class ProductDetailsViewModel : MonoBehaviour
         // right side.
         productModel.IsInFavorite((bool isFavorite) =>
         {
+            if (_productModel != productModel)
+            {
+                return;
+            }
             _isAdd = isFavorite;
             if (isFavorite)
             {
@@ -420,14 +428,15 @@ public class ProductDetailsViewModel : MonoBehaviour
     /// <param name="g"></param>
     void _OnFavorit(GameObject g)
     {
-        // The flag flips before the server answers; on failure the icon keeps its old state while
-        // the flag keeps the new one.
+        // The flag flips before the server answers and is set back on failure, so it follows the
+        // icon.
         _isAdd = !_isAdd;
         if (_isAdd)
         {
 
             ModelInfo.OnAddGoodsFavorite(_productModel.goods_commonid, keyVlue =>
             {
+                _isAdd = keyVlue.Key;
                 if (keyVlue.Key)
                 {
                     _Favorite("Icon_FullStart", "已收藏");
@@ -438,6 +447,7 @@ public class ProductDetailsViewModel : MonoBehaviour
         {
             ModelInfo.OnDelGoodsFavorite(_productModel.goods_commonid, keyValue =>
             {
+                _isAdd = !keyValue.Key;
                 if (keyValue.Key)
                 {
                     _Favorite("Icon_Start", "收藏");
@@ -541,9 +551,8 @@ public class ProductDetailsViewModel : MonoBehaviour
                 _effectImageParent.GetChild(i).gameObject.SetActive(true);
                 var effectImage = _effectImageParent.GetChild(i).GetComponent<ProductEffectImage>();
                 effectImage.InitEffectImage(productModel, i);
-                // Each call adds another listener to the same child, so after several products one
-                // click runs the handler several times.
-                UIEventListener.Get(_effectImageParent.GetChild(i).gameObject).onClick += delegate (GameObject g)
+                // Assigned, not added, so a view given several products runs one handler per click.
+                UIEventListener.Get(_effectImageParent.GetChild(i).gameObject).onClick = delegate (GameObject g)
                    {
                        effectImage.Select();
                        _InitBigEffectImage(effectImage._Index);
@@ -571,9 +580,8 @@ public class ProductDetailsViewModel : MonoBehaviour
     /// <param name="index"></param>
     void _InitBigEffectImage(int index)
     {
-        // Case images may arrive in any order; each result fills the next free slot, so slot order
-        // follows arrival, not list order.
-        int loaded = 0;
+        // Case images may arrive in any order; each result fills the slot of its list index, so the
+        // scroll offset below shows the tapped photo.
         _bigEffectImageParent.SetActive(true);
         for (int i = 0; i < 5; i++)
         {
@@ -585,7 +593,7 @@ public class ProductDetailsViewModel : MonoBehaviour
             {
                 _bigEffectImageList[i].gameObject.SetActive(true);
                 // Tapping any big image clears all five textures and closes the big view.
-                UIEventListener.Get(_bigEffectImageList[i].gameObject).onClick += delegate (GameObject g)
+                UIEventListener.Get(_bigEffectImageList[i].gameObject).onClick = delegate (GameObject g)
                    {
                        for (int j = 0; j < 5; j++)
                        {
@@ -595,30 +603,30 @@ public class ProductDetailsViewModel : MonoBehaviour
                    };
 
 
+                int slot = i;
                 _productModel.GetCaseImage(effectImageData[i], image =>
                 {
-                    _bigEffectImageList[loaded].mainTexture = image;
-                    _bigEffectImageList[loaded].MakePixelPerfect();
-                    if (_bigEffectImageList[loaded].aspectRatio > (_bigEffectImagePanel.baseClipRegion.z / _bigEffectImagePanel.baseClipRegion.w))
+                    _bigEffectImageList[slot].mainTexture = image;
+                    _bigEffectImageList[slot].MakePixelPerfect();
+                    if (_bigEffectImageList[slot].aspectRatio > (_bigEffectImagePanel.baseClipRegion.z / _bigEffectImagePanel.baseClipRegion.w))
                     {
-                        if (_bigEffectImageList[loaded].width > _bigEffectImagePanel.baseClipRegion.z)
+                        if (_bigEffectImageList[slot].width > _bigEffectImagePanel.baseClipRegion.z)
                         {
-                            _bigEffectImageList[loaded].keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
-                            _bigEffectImageList[loaded].width = (int)_bigEffectImagePanel.baseClipRegion.z;
+                            _bigEffectImageList[slot].keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
+                            _bigEffectImageList[slot].width = (int)_bigEffectImagePanel.baseClipRegion.z;
                         }
 
 
                     }
                     else
                     {
-                        if (_bigEffectImageList[loaded].height > _bigEffectImagePanel.baseClipRegion.w)
+                        if (_bigEffectImageList[slot].height > _bigEffectImagePanel.baseClipRegion.w)
                         {
-                            _bigEffectImageList[loaded].keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
-                            _bigEffectImageList[loaded].height = (int)_bigEffectImagePanel.baseClipRegion.w;
+                            _bigEffectImageList[slot].keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
+                            _bigEffectImageList[slot].height = (int)_bigEffectImagePanel.baseClipRegion.w;
                         }
 
                     }
-                    loaded++;
                 });
                 // Scrolls the panel one clip width per index, e.g. index 2 with a 600 wide clip
                 // shifts it 1200 left, so the tapped photo shows first.

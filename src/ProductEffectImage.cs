@@ -36,7 +36,10 @@ public class ProductEffectImage : MonoBehaviour
     }
     void OnDestroy()
     {
-        _lastSelect = null;
+        if (_lastSelect == this)
+        {
+            _lastSelect = null;
+        }
     }
 
 
@@ -46,6 +49,11 @@ public class ProductEffectImage : MonoBehaviour
         _index = index;
         productModel.GetCaseThumbnail(productModel.case_list[index], (image) =>
         {
+            // A photo of a product this thumbnail no longer shows is dropped.
+            if (_productModel != productModel)
+            {
+                return;
+            }
             _effectImage.mainTexture = image;
             _effectImage.MakePixelPerfect();
             // Wider than 216:164 fits by width, otherwise by height, so the thumbnail fits the box

@@ -207,7 +207,8 @@ public class ProductSeries : ItemInfo
             {
                 if (_sProductSeries[i]._Group == _Group)
                 {
-                    _sProductSeries[i]._Arrow.color = Manager.SelectColor;
+                    _sProductSeries[i]._Name.color = Manager.Color51;
+                    _sProductSeries[i]._Arrow.color = Manager.Color201;
                     _sProductSeries.RemoveAt(i);
                     _selectIndex.RemoveAt(i);
                     break;
@@ -222,18 +223,19 @@ public class ProductSeries : ItemInfo
         {
             if (_sProductSeries[i]._Group == _Group)
             {
-                // _selectIndex holds the _index stored at selection, so a refilled entry matches
-                // only when its _index is unchanged; the matching entry stops the scan.
-                if (_selectIndex[i] == _sProductSeries[i]._index)
+                // _selectIndex holds the _index stored at selection; entries are reused, so the
+                // entry now showing that index takes the selection and stops the scan.
+                if (_selectIndex[i] == _index)
                 {
-                    _sProductSeries[i]._select.SetActive(true);
-                    _sProductSeries[i]._Arrow.color = Color.white;
+                    _sProductSeries[i] = this;
+                    _select.SetActive(true);
+                    _Arrow.color = Color.white;
                     return;
                 }
                 else
                 {
-                    _sProductSeries[i]._select.SetActive(false);
-                    _sProductSeries[i]._Arrow.color = Manager.SelectColor;
+                    _select.SetActive(false);
+                    _Arrow.color = Manager.SelectColor;
                 }
             }
         }
@@ -245,16 +247,17 @@ public class ProductSeries : ItemInfo
         {
             if (_sProductSeries[i]._Group == _Group)
             {
-                if (_selectIndex[i] == _sProductSeries[i]._index)
+                if (_selectIndex[i] == _index)
                 {
-                    _sProductSeries[i]._Name.color = Manager.SelectColor;
-                    _sProductSeries[i]._Arrow.color = Manager.SelectColor;
+                    _sProductSeries[i] = this;
+                    _Name.color = Manager.SelectColor;
+                    _Arrow.color = Manager.SelectColor;
                     return;
                 }
                 else
                 {
-                    _sProductSeries[i]._Name.color = Manager.Color51;
-                    _sProductSeries[i]._Arrow.color = Manager.Color201;
+                    _Name.color = Manager.Color51;
+                    _Arrow.color = Manager.Color201;
                 }
             }
         }

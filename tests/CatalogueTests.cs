@@ -46,7 +46,7 @@ public class CatalogueTests : AppTest
         Assert.Empty(Names(List("_ProductList")));
         Engine.Run(5);
         Until(() => Field<List<GoodsCommonItemModel>>(_catalogue, "_productDataList").Count == 12);
-        // A thumbnail still on its way would land on a tile given another product meanwhile.
+        // Every tile shows its thumbnail.
         Until(() => List("_ProductList").ItemList.All(t => t.GetComponent<Product>().UITex.mainTexture != Manager.DefaultImage));
     }
 
@@ -81,6 +81,21 @@ public class CatalogueTests : AppTest
         Until(() => !second.gameObject.activeSelf);
         Assert.True(first.gameObject.activeSelf);
         Assert.Equal("产品系列", Field<UILabel>(_catalogue, "_LastSeriesName").text);
+        ProductSeries kitchen = second.ItemList[0].GetComponent<ProductSeries>();
+        Assert.Equal(((Color)Manager.Color51, (Color)Manager.Color201), (kitchen.Name.color, kitchen.Arrow.color));
+    }
+
+    [Fact]
+    public void ACategoryPickedBeforeTheFullListLoads_KeepsItsProducts()
+    {
+        Login();
+        Engine.Frame();
+        _catalogue = Shown<ProductContainerViewModel>();
+        Until(() => Names(List("_FirstList")).Length == 4);
+        Pick(List("_FirstList"), "特价专区");
+        Until(() => Names(List("_ProductList")).Length == 1);
+        Engine.Run(6);
+        Assert.Equal(new[] { "仿古红" }, Names(List("_ProductList")));
     }
 
     [Fact]
@@ -94,6 +109,15 @@ public class CatalogueTests : AppTest
         // The first row went out of view, so its tiles took the rows after the last: index 9 is tile 0.
         Assert.Equal("山水背景墙", Name(grid.ItemList[0]));
         Assert.Equal(-900, grid.ItemList[0].localPosition.y);
+
+        // Scrolled back once index 9's thumbnail is on its way: it must not land on tile 0.
+        Engine.Frame();
+        System.Threading.Thread.Sleep(200);
+        UICamera.currentTouch.delta = new Vector2(0, -300);
+        grid.ListScrollView.Drag();
+        UITexture thumbnail = grid.ItemList[0].GetComponent<Product>().UITex;
+        Until(() => thumbnail.mainTexture != Manager.DefaultImage);
+        Assert.Equal(256, thumbnail.mainTexture.width);
     }
 
     [Fact]
@@ -208,6 +232,22 @@ public class CatalogueTests : AppTest
         Engine.Frame();
         Assert.True(IsShown(ViewName.ProductContainerView));
         Assert.False(Exists(ViewName.ProductDetails));
+    }
+
+    [Fact]
+    public void Details_HiddenBeforeTheImageArrives_StayBlank_AndShownAgain_WireEachPhotoOnce()
+    {
+        ProductDetailsViewModel details = Details("冰晶白");
+        UITexture image = Field<UITexture>(details, "_productImage");
+        Click(details, "_gotoPaveView");
+        Assert.False(Engine.Until(() => image.mainTexture != Manager.DefaultImage, 1));
+
+        Click(Shown<SceneViewModel>(), "_backHome");
+        Until(() => IsShown(ViewName.ProductContainerView));
+        Engine.Click(List("_ProductList").ItemList[0].gameObject);
+        Assert.Same(details, Shown<ProductDetailsViewModel>());
+        GameObject photo = Field<Transform>(details, "_effectImageParent").GetChild(0).gameObject;
+        Assert.Single(UIEventListener.Get(photo).onClick.GetInvocationList());
     }
 
     [Fact]

@@ -33,6 +33,8 @@ public static partial class Prefabs
         GameObject tile = Engine.BuildPrefab(typeof(Product));
         Engine.SetField(tile.AddComponent<DragProduct>(), "_product", tile.GetComponent<Product>());
         Engine.Field<UISprite>(tile.GetComponent<Product>(), "_Border").gameObject.SetActive(false);
+        // Its own selection group, apart from the catalogue grid's tiles (group 0).
+        Engine.SetField(tile.GetComponent<Product>(), "_Group", 1);
         List(pave, "_ProductList", Engine.AddChild(view, "ProductPanel"), tile, 6, 1, new Vector2(300, 260));
 
         foreach (string button in new[] { "_rotate", "_move", "_undo", "_openBrickGap", "_switchArea" })

@@ -75,7 +75,12 @@ namespace UnityEngine
 				MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
 				if (m != null)
 					Engine.Call(this, m, null);
-			});
+			}, methodName);
+		}
+
+		public void CancelInvoke(string methodName)
+		{
+			Engine.invokes.RemoveAll(i => (object)i.target == this && i.name == methodName);
 		}
 	}
 
