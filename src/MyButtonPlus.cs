@@ -104,9 +104,8 @@ public class MyButtonPlus : MonoBehaviour
 		
 		_SetButtonColor (_lastPlusButton, _lastPlusButton._spriteDefaultColor, _lastPlusButton._textDefaultColor);
 
-		// Runs this button's reset action, not the previous button's.
-		if (_mRestAction != null) {
-			_mRestAction();
+		if (_lastPlusButton._mRestAction != null) {
+			_lastPlusButton._mRestAction();
 		}
 		
 		_lastPlusButton = null;

@@ -49,9 +49,12 @@ public class SearchPanel_2 : MonoBehaviour {
 		}
 
 		Debug.Log(value);
-		// The clear button is only ever shown here. Only _OnClear and Clear hide it.
+		// The clear button is only ever shown here, and hidden here once the text is gone.
 		if (!String.IsNullOrEmpty(value)) {
 			_ShowClearBtn();
+		}
+		else {
+			_HideClearBtn();
 		}
 	}
 

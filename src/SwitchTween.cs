@@ -42,8 +42,7 @@ public class SwitchTween : MonoBehaviour {
 
 	
 	/// <summary>
-	/// Static, so it is shared by every instance; any instance being destroyed clears the whole
-	/// list.
+	/// Static, so it is shared by every instance; an instance being destroyed leaves it.
 	/// </summary>
 	private static List	<SwitchTween>	_SwitchTween = new List <SwitchTween> ();
 	
@@ -54,7 +53,7 @@ public class SwitchTween : MonoBehaviour {
 	}
 	
 	private void OnDestroy () {
-		_SwitchTween.Clear ();
+		_SwitchTween.Remove (this);
 	}
 
 	public void PlayTween () {

@@ -9,6 +9,7 @@ public class ViewManager : Singleton<ViewManager>
     /// which ShowView checks for.
     /// </summary>
     static Dictionary<ViewName, GameObject> _ViewContainer = new Dictionary<ViewName, GameObject>();
+    static Dictionary<ViewName, System.Action> _LogoutDels = new Dictionary<ViewName, System.Action>();
 
     static string _ViewPath;
     static Transform _ViewParent;
@@ -102,10 +103,11 @@ public class ViewManager : Singleton<ViewManager>
         if(viewName != ViewName.LoginView)
         {
             // 退出登陆时， 清除对应的view
-            ModelManager.onLogoutEvent += delegate()
+            _LogoutDels[viewName] = delegate()
             {
                 DeleView(viewName);
             };
+            ModelManager.onLogoutEvent += _LogoutDels[viewName];
         }
 
         return newView;
@@ -161,6 +163,12 @@ public class ViewManager : Singleton<ViewManager>
         if (_ViewContainer.ContainsKey(viewName))
         {
             GameObject view = _ViewContainer[viewName];
+            // A destroyed entry is rebuilt, as in ShowView.
+            if (view == null)
+            {
+                _ViewContainer.Remove(viewName);
+                return CreatButHide(viewName, pos);
+            }
             if (view.activeSelf)
                 view.SetActive(false);
 
@@ -208,12 +216,8 @@ public class ViewManager : Singleton<ViewManager>
         {
             if(viewName != ViewName.LoginView)
             {
-                // A new anonymous delegate is a different instance from the one added in
-                // CreatView, so this removal does not match it.
-                ModelManager.onLogoutEvent -= delegate ()
-                {
-                    DeleView(viewName);
-                };
+                // Removes the handler that CreatView added for this view.
+                ModelManager.onLogoutEvent -= _LogoutDels[viewName];
             }
 
             GameObject.Destroy(_ViewContainer[viewName]);

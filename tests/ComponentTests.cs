@@ -95,7 +95,7 @@ public class ComponentTests : AppTest
         List<string> log = new List<string>();
         a._SelectAction = () => log.Add("select a");
         b._SelectAction = () => log.Add("select b");
-        b._RestAction = () => log.Add("reset by b");
+        a._RestAction = () => log.Add("reset a");
 
         Engine.Click(a.gameObject);
         Assert.Equal((Color)chosen, Field<UISprite[]>(a, "_spriteGroup")[0].color);
@@ -103,7 +103,7 @@ public class ComponentTests : AppTest
         Assert.Equal((Color)plain, Field<UISprite[]>(a, "_spriteGroup")[0].color);
         Assert.Equal((Color)plain, Field<UILabel[]>(a, "_textGroup")[0].color);
         Assert.Equal((Color)chosen, Field<UILabel[]>(b, "_textGroup")[0].color);
-        Assert.Equal(new[] { "select a", "reset by b", "select b" }, log);
+        Assert.Equal(new[] { "select a", "reset a", "select b" }, log);
     }
 
     [Fact]
