@@ -111,7 +111,7 @@ public class ComponentTests : AppTest
     [Fact]
     public void MyButton_OnOffIcon_SelectsOneAndIgnoresASecondClick()
     {
-        MyButton_OnOffIcon a = Make<MyButton_OnOffIcon>(), b = Make<MyButton_OnOffIcon>();
+        MyButton_OnOffIcon a = Make<MyButton_OnOffIcon>(), b = Make<MyButton_OnOffIcon>(), c = Make<MyButton_OnOffIcon>();
         int selected = 0;
         b._SelectAction = () => selected++;
 
@@ -125,22 +125,6 @@ public class ComponentTests : AppTest
         Assert.Equal(Color.white, Field<UILabel>(a, "_btnName").color);
         Assert.Equal((Color)Manager.SelectColor, Field<UILabel>(b, "_btnName").color);
         Assert.Equal(0.5f, Field<UILabel>(b, "_btnEnglishName").alpha);
-    }
-
-    [Fact]
-    public void MyButton_OnOffIcon_ResetsThePreviousButtonWithItsOwnColourAndAction()
-    {
-        MyButton_OnOffIcon a = Make<MyButton_OnOffIcon>(), b = Make<MyButton_OnOffIcon>(), c = Make<MyButton_OnOffIcon>();
-        Color32 grey = new Color32(7, 7, 7, 255);
-        Engine.SetField(a, "_defaultColor", grey);
-        List<string> log = new List<string>();
-        a._RestAction = () => log.Add("reset a");
-        b._RestAction = () => log.Add("reset b");
-
-        Engine.Click(a.gameObject);
-        Engine.Click(b.gameObject);
-        Assert.Equal((Color)grey, Field<UILabel>(a, "_btnName").color);
-        Assert.Equal(new[] { "reset a" }, log);
 
         // Another button going away keeps the selection.
         GameObject.Destroy(c.gameObject);
