@@ -192,14 +192,14 @@ public class Picture : ItemInfo
                 if (_mProductIndex[i] == _index)
                 {
                     _mProduct[i] = this;
-                    _Name.color = Manager.BlueText;
+                    _mProduct[i]._Name.color = Manager.BlueText;
                     if (hasBorder)
                     {
-                        _Border.color = Manager.BlueText;
+                        _mProduct[i]._Border.color = Manager.BlueText;
                     }
                     else
                     {
-                        _Border.gameObject.SetActive(true);
+                        _mProduct[i]._Border.gameObject.SetActive(true);
                     }
                     return;
                 }

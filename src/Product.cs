@@ -282,14 +282,14 @@ public class Product : MonoBehaviour
                 if (_mProductIndex[i] == _index)
                 {
                     _mProduct[i] = this;
-                    _Name.color = Manager.SelectColor;
+                    _mProduct[i]._Name.color = Manager.SelectColor;
                     if (hasBorder)
                     {
-                        _Border.color = Manager.MainColor;
+                        _mProduct[i]._Border.color = Manager.MainColor;
                     }
                     else
                     {
-                        _Border.gameObject.SetActive(true);
+                        _mProduct[i]._Border.gameObject.SetActive(true);
                     }
                     return;
                 }
@@ -324,11 +324,11 @@ public class Product : MonoBehaviour
                     _mProduct[i] = this;
                     if (hasBorder)
                     {
-                        _Border.color = Manager.SelectColor;
+                        _mProduct[i]._Border.color = Manager.SelectColor;
                     }
                     else
                     {
-                        _Border.gameObject.SetActive(true);
+                        _mProduct[i]._Border.gameObject.SetActive(true);
                     }
                     return;
                 }

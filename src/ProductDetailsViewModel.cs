@@ -603,27 +603,27 @@ public class ProductDetailsViewModel : MonoBehaviour
                    };
 
 
-                int slot = i;
+                int loaded = i;
                 _productModel.GetCaseImage(effectImageData[i], image =>
                 {
-                    _bigEffectImageList[slot].mainTexture = image;
-                    _bigEffectImageList[slot].MakePixelPerfect();
-                    if (_bigEffectImageList[slot].aspectRatio > (_bigEffectImagePanel.baseClipRegion.z / _bigEffectImagePanel.baseClipRegion.w))
+                    _bigEffectImageList[loaded].mainTexture = image;
+                    _bigEffectImageList[loaded].MakePixelPerfect();
+                    if (_bigEffectImageList[loaded].aspectRatio > (_bigEffectImagePanel.baseClipRegion.z / _bigEffectImagePanel.baseClipRegion.w))
                     {
-                        if (_bigEffectImageList[slot].width > _bigEffectImagePanel.baseClipRegion.z)
+                        if (_bigEffectImageList[loaded].width > _bigEffectImagePanel.baseClipRegion.z)
                         {
-                            _bigEffectImageList[slot].keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
-                            _bigEffectImageList[slot].width = (int)_bigEffectImagePanel.baseClipRegion.z;
+                            _bigEffectImageList[loaded].keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
+                            _bigEffectImageList[loaded].width = (int)_bigEffectImagePanel.baseClipRegion.z;
                         }
 
 
                     }
                     else
                     {
-                        if (_bigEffectImageList[slot].height > _bigEffectImagePanel.baseClipRegion.w)
+                        if (_bigEffectImageList[loaded].height > _bigEffectImagePanel.baseClipRegion.w)
                         {
-                            _bigEffectImageList[slot].keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
-                            _bigEffectImageList[slot].height = (int)_bigEffectImagePanel.baseClipRegion.w;
+                            _bigEffectImageList[loaded].keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
+                            _bigEffectImageList[loaded].height = (int)_bigEffectImagePanel.baseClipRegion.w;
                         }
 
                     }

@@ -228,8 +228,8 @@ public class ProductSeries : ItemInfo
                 if (_selectIndex[i] == _index)
                 {
                     _sProductSeries[i] = this;
-                    _select.SetActive(true);
-                    _Arrow.color = Color.white;
+                    _sProductSeries[i]._select.SetActive(true);
+                    _sProductSeries[i]._Arrow.color = Color.white;
                     return;
                 }
                 else
@@ -250,8 +250,8 @@ public class ProductSeries : ItemInfo
                 if (_selectIndex[i] == _index)
                 {
                     _sProductSeries[i] = this;
-                    _Name.color = Manager.SelectColor;
-                    _Arrow.color = Manager.SelectColor;
+                    _sProductSeries[i]._Name.color = Manager.SelectColor;
+                    _sProductSeries[i]._Arrow.color = Manager.SelectColor;
                     return;
                 }
                 else
